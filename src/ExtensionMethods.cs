@@ -28,7 +28,7 @@ public static class ExtensionMethods
 	#region UI
 
 	//-- Fade graphic in, wait, fade out then set to inactive --//
-	public static IEnumerator FadeInFadeOut(Graphic graphic, float fadeInDuration, float waitDuration, float fadeOutDuration)
+	public static IEnumerator FadeInFadeOut(this Graphic graphic, float fadeInDuration, float waitDuration, float fadeOutDuration)
 	{
 		return FadeInFadeOutCoroutine(graphic, fadeInDuration, waitDuration, fadeOutDuration);
 	}
@@ -314,7 +314,7 @@ public static class ExtensionMethods
 	/// Public, unlike its siblings, so callers can yield on it. The graphic is turned on first so
 	/// the fade can be seen, then turned off.
 	/// </summary>
-	public static IEnumerator FadeOutGraphicCoroutine(Graphic graphic, float duration)
+	public static IEnumerator FadeOutGraphicCoroutine(this Graphic graphic, float duration)
 	{
 		graphic.gameObject.SetActive(true);
 

@@ -1,0 +1,247 @@
+// What every level scene shares (SCENES.md §1): the camera, the scene audio, the player Phero with its
+// band prefab and effects, the LevelAreas touch surface and the in-level UI canvas.
+using System.Collections.Generic;
+using TouchScript.Gestures;
+using UnityEngine;
+using UnityEngine.UI;
+using static Example.Build;
+
+namespace Example
+{
+    public static class Common
+    {
+        public static GameObject SceneAudio()
+        {
+            GameObject go = Obj("SceneAudio");
+            Add<AudioSource>(go).clip = Clip("Music");
+            Add<SceneAudioManager>(go);
+            return go;
+        }
+
+        public static Camera MainCamera(Vector3 position)
+        {
+            GameObject go = Obj("Main Camera", null, position, "MainCamera");
+            return Add<Camera>(go);
+        }
+
+        public static ParticleSystem Effect(string name)
+        {
+            GameObject go = Prefab(Obj(name));
+            return Add<ParticleSystem>(go);
+        }
+
+        /// <summary>A child with an AudioSource (placeholder clip) and a sound effect manager of type T.</summary>
+        public static T Sound<T>(string name, Transform parent) where T : SoundEffectsManager
+        {
+            GameObject go = Obj(name, parent);
+            Add<AudioSource>(go).clip = Clip(name);
+            T sfx = Add<T>(go);
+            if (sfx is SoundEffectPlayRandom random) random._soundEffects = new List<AudioClip> { Clip(name + "1"), Clip(name + "2") };
+            return sfx;
+        }
+
+        public static GameObject BandagePrefab()
+        {
+            GameObject bandage = Prefab(Obj("Bandage"));
+            Add<LineRenderer>(bandage);
+            Set(Add<Bandage>(bandage), "_bandageTouchEffect", Effect("TouchEffect"));
+            GameObject end = Obj("EndPoint", bandage.transform, Vector3.zero, null, "Bandages");
+            Add<Rigidbody>(end).useGravity = false;
+            Add<SphereCollider>(end).radius = 0.3f;
+            Add<BandageEndPoint>(end);
+            HitObject hit = Add<HitObject>(end);
+            hit._destroyOnHit = false;
+            hit._hitOnCollider = true;
+            Engine.MakePrefab(bandage);
+            return bandage;
+        }
+
+        /// <summary>The player (tag and layer Player) at a position on the z = 0 plane.</summary>
+        public static GameObject Player(Vector3 position, int bandageLength = 30)
+        {
+            GameObject phero = Obj("Phero", null, position, "Player", "Player");
+            Add<Rigidbody>(phero);
+            Add<SphereCollider>(phero).radius = Constants.PHERO_COLLIDER_RADIUS;
+            SphereCollider touch = Add<SphereCollider>(phero);
+            touch.isTrigger = true;
+            touch.radius = 2.5f;
+            Add<PanGesture>(phero);
+            Obj("BandagePoint", phero.transform, new Vector3(0f, 0.5f, 0f));
+            Add<MeshRenderer>(Obj("Body", phero.transform));
+
+            BandageManager bandages = Add<BandageManager>(phero);
+            bandages._bandagePrefab = BandagePrefab();
+            bandages._bandageLength = bandageLength;
+            bandages._maxAttachedBandages = 2;
+            bandages._maxBandageCount = 5;
+            bandages._bandagesStickTo = Mask("Default", "Poles", "PickUpObjects");
+            bandages._linecastCheck = Mask("Default", "Poles", "PickUpObjects");
+
+            PlayerHitPoints hitPoints = Add<PlayerHitPoints>(phero);
+            hitPoints._startingHitPoints = 1;
+            hitPoints._killSound = Sound<SoundEffectPlayRandom>("KillSFX", phero.transform);
+            hitPoints._playerDeathEffectPrefab = Effect("PlayerDeath");
+
+            SlingshotHandler sling = Add<SlingshotHandler>(phero);
+            sling._slingStartSound = Sound<SoundEffectPlayRandom>("SlingStartSFX", phero.transform);
+            sling._releaseSound = Sound<SoundEffectManager>("ReleaseSFX", phero.transform);
+            GameObject trajectory = Prefab(Obj("SlingTrajectory"));
+            Add<LineRenderer>(trajectory);
+            sling._slingShotTrajectoryPrefab = trajectory;
+            sling._layerMask = Mask("Default");
+            sling._showPreviewTrajectory = true;
+
+            BandageCutter cutter = Add<BandageCutter>(phero);
+            cutter._cutEffectPrefab = Effect("CutEffect").gameObject;
+            cutter._unitInFrontOfPhero = 2f;
+
+            Add<ShowPlayer>(phero);
+            Add<Animator>(phero);
+            Add<PlayerAnimationManager>(phero);
+            Add<ActionManager>(phero);
+            return phero;
+        }
+
+        /// <summary>The touch surface behind the play plane, covering the camera's view.</summary>
+        public static GameObject LevelAreas(Vector3 cameraPosition)
+        {
+            GameObject areas = Obj("LevelAreas", null, new Vector3(cameraPosition.x, cameraPosition.y, 5f), "LevelAreas");
+            BoxCollider box = Add<BoxCollider>(areas);
+            box.isTrigger = true;
+            box.size = new Vector3(400f, 300f, 1f);
+            Add<TapGesture>(areas);
+            Add<PanGesture>(areas);
+            return areas;
+        }
+
+        public static Image Image(string name, Transform parent)
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(parent, false);
+            return Add<Image>(go);
+        }
+
+        public static Text Text(string name, Transform parent, string text = "")
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(parent, false);
+            Text t = Add<Text>(go);
+            t.text = text;
+            return t;
+        }
+
+        public static Button Button(string name, Transform parent)
+        {
+            Image image = Image(name, parent);
+            Button b = Add<Button>(image.gameObject);
+            b.image = image;
+            return b;
+        }
+
+        public static GameObject Panel(string name, Transform parent, bool active = true)
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(parent, false);
+            go.SetActive(active);
+            return go;
+        }
+
+        public static AudioSource Audio(string name, Transform parent)
+        {
+            GameObject go = Obj(name, parent);
+            AudioSource source = Add<AudioSource>(go);
+            source.clip = Clip(name);
+            return source;
+        }
+
+        /// <summary>The in-level UI canvas (SCENES.md §1.7), named "UI".</summary>
+        public static UI Canvas(LevelName level, GameLevel progression)
+        {
+            GameObject root = Panel("UI", null);
+            Add<Canvas>(root);
+            UI ui = Add<UI>(root);
+            Transform r = root.transform;
+            ui._level = level;
+            ui._levelProgression = progression;
+            ui._soundOn = Resources.Load<Sprite>("SoundOn");
+            ui._soundOff = Resources.Load<Sprite>("SoundOff");
+
+            ui._uiBackground = Image("Background", r);
+            ui._warningEffect = Image("Warning", r);
+
+            GameObject inGame = ui._inGameScreen = Panel("InGame", r);
+            ui._btnPause = Button("Pause", inGame.transform);
+            ui._txtCurrentScore = Text("Score", inGame.transform, "0");
+            ui._txtCountdown = Text("Countdown", inGame.transform);
+            GameObject comboGroup = Panel("Combo", inGame.transform);
+            ComboPanel combo = ui.Combo = Add<ComboPanel>(comboGroup);
+            combo._comboGroup = (RectTransform)Panel("ComboGroup", comboGroup.transform).transform;
+            combo._txtCombo = Text("ComboHits", combo._comboGroup);
+            combo._modifierGroup = (RectTransform)Panel("ModifierGroup", comboGroup.transform).transform;
+            combo._txtModifier = Text("ComboModifier", combo._modifierGroup);
+            combo._comboGroupGraphics = new Graphic[] { combo._txtCombo, combo._txtModifier, Image("ComboBackground", combo._comboGroup) };
+
+            GameObject paused = ui._pausedScreen = Panel("Paused", r, false);
+            ui._btnResume = Button("Resume", paused.transform);
+            ui._btnPausedRestart = Button("Restart", paused.transform);
+            ui._btnPausedHome = Button("Home", paused.transform);
+            ui._btnShowTutorial = Button("ShowTutorial", paused.transform);
+            Button pausedSound = Button("Sound", paused.transform);
+            ui._txtPausedScore = Text("PausedScore", paused.transform);
+            ui._txtPausedBestScore = Text("PausedBestScore", paused.transform);
+
+            GameObject over = ui._gameOverScreen = Panel("GameOver", r, false);
+            ui._btnGameEndRestart = Button("GameOverRestart", over.transform);
+            ui._btnGameEndHome = Button("GameOverHome", over.transform);
+            ui._btnLeaderboards = Button("Leaderboards", over.transform);
+            ui._btnShare = Button("Share", over.transform);
+            Button overSound = Button("GameOverSound", over.transform);
+            ui._txtGameOverScore = Text("GameOverScore", over.transform);
+            GameObject high = Panel("HighScore", over.transform);
+            HighscorePanel highscore = ui.HighScore = Add<HighscorePanel>(high);
+            highscore._newHighscoreSound = Audio("NewHighscoreSFX", high.transform);
+            highscore._imgLeftTrophy = Image("LeftTrophy", high.transform);
+            highscore._imgRightTrophy = Image("RightTrophy", high.transform);
+            highscore._txtBestScore = Text("BestScore", high.transform);
+
+            ui._btnSound = new[] { pausedSound, overSound };
+            ui._btnSoundImage = new[] { pausedSound.image, overSound.image };
+
+            GameObject dialog = ui._dialog = Panel("Dialog", r, false);
+            ui._btnContinue = Button("Continue", dialog.transform);
+            Text("ContinueText", ui._btnContinue.transform, "Continue");
+            ui._btnCancel = Button("Cancel", dialog.transform);
+
+            Image tutorial = Image("Tutorial", r);
+            tutorial.gameObject.SetActive(false);
+            ui._tutorial = tutorial.gameObject;
+            ui._btnHideTutorial = Button("HideTutorial", tutorial.transform);
+
+            ui._btnStart = Button("Start", r);
+            ui._btnStart.gameObject.SetActive(false);
+
+            ui._txtErrorMessage = Text("Error", r);
+            Text fps = Text("FPS", r);
+            Add<FPS>(fps.gameObject).uiText = fps;
+            ui._fpsCounter = fps.gameObject;
+
+            ui._buttonClick = Audio("ButtonClick", r);
+            ui._scoreTick = Audio("ScoreTick", r);
+            Image white = Image("WhiteFade", r);
+            Set(Add<FadeOutEffect>(white.gameObject), "_whiteScreen", white);
+            return ui;
+        }
+
+        /// <summary>A static pole (layer Poles) the bands stick to.</summary>
+        public static GameObject Pole(string name, Vector3 position, Transform parent = null)
+        {
+            GameObject pole = Obj(name, parent, position, null, "Poles");
+            Add<SphereCollider>(pole).radius = 1f;
+            Add<MeshRenderer>(pole);
+            return pole;
+        }
+    }
+}

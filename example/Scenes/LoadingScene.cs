@@ -1,0 +1,30 @@
+// Build index 0: the logo, the loading screen, and the persistent GameManager and SponsorPay plugin objects.
+using SponsorPay;
+using UnityEngine;
+using static Example.Build;
+
+namespace Example
+{
+    public static class LoadingScene
+    {
+        public static void Build()
+        {
+            Common.MainCamera(new Vector3(0f, 0f, -10f));
+            GameObject logo = Obj("Logo");
+            SpriteRenderer sprite = Add<SpriteRenderer>(logo);
+            Add<LoadingScreen>(Obj("LoadingScreen"))._logo = sprite;
+            BuildPersistent();
+        }
+
+        /// <summary>The objects that survive every load: GameManager (with AdvertManager and LogHandler) and the SponsorPay plugin.</summary>
+        public static void BuildPersistent()
+        {
+            GameObject manager = Obj("GameManager");
+            Add<AdvertManager>(manager);
+            Add<GameManager>(manager);
+            Add<LogHandler>(manager);
+            GameObject plugin = Obj("SponsorPayPlugin");
+            Add<SponsorPayPluginMonoBehaviour>(plugin);
+        }
+    }
+}

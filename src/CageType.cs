@@ -1,0 +1,4 @@
+public enum CageType {
+	WoodCage,
+	GoldCage
+}

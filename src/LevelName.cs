@@ -1,0 +1,7 @@
+public enum LevelName {
+	None,
+	SnakeSmash,
+	CrateEscape,
+	BungeeBlast,
+	WheelOfMisfortune
+}

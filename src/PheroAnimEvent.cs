@@ -1,0 +1,9 @@
+public enum PheroAnimEvent {
+	None,
+	EndPlatformEntered,
+	TeleporterEntered,
+	GravityWellEnter,
+	GravityWellExit,
+	SlingShotStart,
+	SlingShotEnd
+}

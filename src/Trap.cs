@@ -1,0 +1,9 @@
+public enum Trap {
+	None,
+	SpikesNorth,
+	SpikesEast,
+	SpikesSouth,
+	SpikesWest,
+	FlamesInner,
+	FlamesOuter
+}

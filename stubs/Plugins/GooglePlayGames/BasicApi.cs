@@ -1,0 +1,13 @@
+// Stand-in for the Google Play Games plugin's GooglePlayGames.BasicApi app state interfaces.
+namespace GooglePlayGames.BasicApi
+{
+    public interface OnStateLoadedListener
+    {
+    }
+
+    public interface AppStateClient
+    {
+        void LoadState(int slot, OnStateLoadedListener listener);
+        void UpdateState(int slot, byte[] data, OnStateLoadedListener listener);
+    }
+}

@@ -1,0 +1,73 @@
+// Stand-in for Unity's Bounds: an axis-aligned box given by center and extents (half size).
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            extents = size * 0.5f;
+        }
+
+        public Vector3 size
+        {
+            get { return extents * 2f; }
+            set { extents = value * 0.5f; }
+        }
+
+        public Vector3 min
+        {
+            get { return center - extents; }
+            set { SetMinMax(value, max); }
+        }
+
+        public Vector3 max
+        {
+            get { return center + extents; }
+            set { SetMinMax(min, value); }
+        }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            extents = (max - min) * 0.5f;
+            center = min + extents;
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y
+                && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public bool Intersects(Bounds other)
+        {
+            Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
+            return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
+        }
+
+        public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
+
+        public void Encapsulate(Bounds other)
+        {
+            Encapsulate(other.min);
+            Encapsulate(other.max);
+        }
+
+        // The point of the box nearest to point (point itself when inside).
+        public Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y),
+                Mathf.Clamp(point.z, lo.z, hi.z));
+        }
+
+        public override string ToString()
+        {
+            return string.Format("Center: {0}, Extents: {1}", center, extents);
+        }
+    }
+}

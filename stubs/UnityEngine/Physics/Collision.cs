@@ -1,0 +1,37 @@
+// Stand-in for Unity's Collision: what OnCollisionEnter/Exit receive, describing the other collider.
+namespace UnityEngine
+{
+    public class Collision
+    {
+        private readonly Collider m_Collider;
+        private readonly Rigidbody m_Rigidbody;
+        private readonly ContactPoint[] m_Contacts;
+        private readonly Vector3 m_RelativeVelocity;
+
+        internal Collision(Collider other, Rigidbody otherBody, ContactPoint[] contacts, Vector3 relativeVelocity)
+        {
+            m_Collider = other;
+            m_Rigidbody = otherBody;
+            m_Contacts = contacts;
+            m_RelativeVelocity = relativeVelocity;
+        }
+
+        public Collider collider { get { return m_Collider; } }
+        public Rigidbody rigidbody { get { return m_Rigidbody; } }
+        public ContactPoint[] contacts { get { return m_Contacts; } }
+
+        // The other side's velocity minus this side's.
+        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
+
+        // As in Unity: the other rigidbody's object when it has one, else the other collider's.
+        public GameObject gameObject
+        {
+            get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject; }
+        }
+
+        public Transform transform
+        {
+            get { return m_Rigidbody != null ? m_Rigidbody.transform : m_Collider.transform; }
+        }
+    }
+}

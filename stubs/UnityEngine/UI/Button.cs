@@ -1,0 +1,41 @@
+// Stand-in for Unity's UnityEngine.UI.Selectable and Button (onClick; Press() lets the host click it).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        /// <summary>When unset, the Graphic on the same object (as Unity's Inspector fills it in).</summary>
+        public Graphic targetGraphic;
+
+        public Image image
+        {
+            get { return (targetGraphic != null ? targetGraphic : GetComponent<Graphic>()) as Image; }
+            set { targetGraphic = value; }
+        }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [NonSerialized] private ButtonClickedEvent _onClick;
+
+        public ButtonClickedEvent onClick
+        {
+            get { return _onClick ?? (_onClick = new ButtonClickedEvent()); }
+            set { _onClick = value; }
+        }
+
+        /// <summary>For the host: a click. Invokes onClick if the button is active, enabled and interactable; says whether it did.</summary>
+        public bool Press()
+        {
+            if (!IsActive() || !interactable) return false;
+            onClick.Invoke();
+            return true;
+        }
+    }
+}

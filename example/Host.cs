@@ -129,9 +129,10 @@ namespace Example
             foreach (Graphic g in UnityEngine.Object.FindObjectsOfType<Graphic>())
             {
                 if (!g.isActiveAndEnabled) continue;
+                string sprite = g is Image im && im.sprite != null ? " (" + im.sprite.name + ")" : "";
                 if (g is Text t) lines.Add("Text " + g.gameObject.name + ": \"" + t.text + "\"");
-                else if (g.GetComponent<Button>() != null) lines.Add("Button " + g.gameObject.name);
-                else if (g is Image) lines.Add("Image " + g.gameObject.name);
+                else if (g.GetComponent<Button>() != null) lines.Add("Button " + g.gameObject.name + sprite);
+                else if (g is Image) lines.Add("Image " + g.gameObject.name + sprite);
             }
             foreach (string l in lines) Debug.Log("screen: " + l);
             return lines;

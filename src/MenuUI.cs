@@ -259,6 +259,7 @@ public class MenuUI : MonoBehaviour {
         _cameraController.OnSwipeRight += PlaySwipeSound;
 
         _cameraController.OnEnterDoor += FadeOutButtons;
+        _cameraController.OnOpenPromoDoor += GoToAppStore;
 
         navButtonImages = new Image[3];
         //add the components to the list of buttons pulled from

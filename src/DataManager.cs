@@ -41,7 +41,7 @@ public class DataManager : IDisposable
 	}
 
 	/// <summary>
-	/// Disposing saves everything; saving does nothing here yet.
+	/// Disposing saves everything.
 	/// </summary>
 	public void Dispose()
 	{
@@ -50,5 +50,6 @@ public class DataManager : IDisposable
 
 	public void SaveAllLocal()
 	{
+		GameSettings.Save();
 	}
 }

@@ -25,6 +25,8 @@ namespace Tests
             Engine.InternetReachable = true;
             Engine.DebugBuild = false;
             UnityEngine.Random.seed = 1;
+            // A fresh launch: the settings store singleton is made again for the new data folder.
+            typeof(DataManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>Starts the game at a scene (null: the loading scene) and runs the given seconds.</summary>

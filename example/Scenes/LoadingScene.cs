@@ -16,13 +16,20 @@ namespace Example
             BuildPersistent();
         }
 
-        /// <summary>The objects that survive every load: GameManager (with AdvertManager and LogHandler) and the SponsorPay plugin.</summary>
+        /// <summary>The objects that survive every load: GameManager (with AdvertManager and LogHandler; in a debug build also the test components) and the SponsorPay plugin.</summary>
         public static void BuildPersistent()
         {
             GameObject manager = Obj("GameManager");
             Add<AdvertManager>(manager);
             Add<GameManager>(manager);
             Add<LogHandler>(manager);
+            if (Debug.isDebugBuild)
+            {
+                // A development build also carries the developers' test components.
+                Add<TestAdvertsWelvetia>(manager);
+                Add<TestGameAnalytics>(manager);
+                Add<ScreenshotScript>(manager);
+            }
             GameObject plugin = Obj("SponsorPayPlugin");
             Add<SponsorPayPluginMonoBehaviour>(plugin);
         }

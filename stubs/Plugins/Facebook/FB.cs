@@ -36,11 +36,13 @@ public static class FB
     public static readonly List<string> Feeds = new List<string>();
 
     static bool initialized;
+    static Facebook.InitDelegate pendingInit;
     static int lastId;
 
     static FB()
     {
-        Engine.OnReset += () => { initialized = false; IsLoggedIn = false; lastId = 0; Feeds.Clear(); };
+        Engine.OnFrame += CompleteInit;
+        Engine.OnReset += () => { initialized = false; pendingInit = null; IsLoggedIn = false; lastId = 0; Feeds.Clear(); };
     }
 
     public static bool IsLoggedIn { get; private set; }
@@ -48,9 +50,25 @@ public static class FB
     public static void Init(Facebook.InitDelegate onInitComplete, Facebook.HideUnityDelegate onHideUnity)
     {
         Debug.Log("FB: Init");
+        pendingInit = onInitComplete;
+    }
+
+    // Like the native SDK, the init completes on a later frame.
+    static void CompleteInit()
+    {
+        if (pendingInit == null)
+            return;
+        Facebook.InitDelegate done = pendingInit;
         initialized = true;
-        if (onInitComplete != null)
-            onInitComplete();
+        pendingInit = null;
+        Debug.Log("FB: Init complete");
+        done();
+    }
+
+    // Without a network the SDK answers every request with an error.
+    static string NetworkError()
+    {
+        return Application.internetReachability == NetworkReachability.NotReachable ? "Network unavailable" : null;
     }
 
     public static void Login(string scope, Facebook.FacebookDelegate callback)
@@ -58,6 +76,8 @@ public static class FB
         FBResult result;
         if (!initialized)
             result = new FBResult(null, "FB.Init has not been called");
+        else if (NetworkError() != null)
+            result = new FBResult(null, NetworkError());
         else
         {
             IsLoggedIn = LoginSucceeds;
@@ -80,9 +100,11 @@ public static class FB
         string picture, string mediaSource, string actionName, string actionLink, string reference,
         Dictionary<string, string[]> properties, Facebook.FacebookDelegate callback)
     {
-        Feeds.Add(linkDescription);
-        var result = new FBResult(JsonSerializer.Serialize(new { id = (++lastId).ToString() }), null);
-        Debug.Log("FB: Feed '" + linkDescription + "' -> " + result.Text);
+        var result = NetworkError() != null ? new FBResult(null, NetworkError())
+            : new FBResult(JsonSerializer.Serialize(new { id = (++lastId).ToString() }), null);
+        if (result.Error == null)
+            Feeds.Add(linkDescription);
+        Debug.Log("FB: Feed '" + linkDescription + "' link " + link + " picture " + picture + " -> " + (result.Error ?? result.Text));
         if (callback != null)
             callback(result);
     }
@@ -91,8 +113,9 @@ public static class FB
         string data, string title, Facebook.FacebookDelegate callback)
     {
         var to = Recipients.Where(r => excludeIds == null || !excludeIds.Contains(r)).Take(maxRecipients ?? int.MaxValue).ToList();
-        var result = new FBResult(JsonSerializer.Serialize(new { request = (++lastId).ToString(), to = to }), null);
-        Debug.Log("FB: AppRequest '" + message + "' -> " + result.Text);
+        var result = NetworkError() != null ? new FBResult(null, NetworkError())
+            : new FBResult(JsonSerializer.Serialize(new { request = (++lastId).ToString(), to = to }), null);
+        Debug.Log("FB: AppRequest '" + message + "' -> " + (result.Error ?? result.Text));
         if (callback != null)
             callback(result);
     }

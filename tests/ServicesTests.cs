@@ -1,0 +1,391 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Example;
+using GameAnalyticsSDK;
+using GooglePlayGames;
+using SponsorPay;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Example.Build;
+
+namespace Tests
+{
+    public class ServicesTests : GameTest, IDisposable
+    {
+        static readonly LevelName[] Levels = { LevelName.SnakeSmash, LevelName.CrateEscape, LevelName.BungeeBlast, LevelName.WheelOfMisfortune };
+        readonly TextWriter console = Console.Out;
+        readonly StringWriter output = new StringWriter();
+
+        public ServicesTests() { Console.SetOut(output); }
+
+        void IDisposable.Dispose()
+        {
+            Console.SetOut(console);
+            LeaderboardController.OnLoggedIn = null;
+            LeaderboardController.OnFailedToShowLeaderboard = null;
+            Dispose();
+        }
+
+        string Output { get { return output.ToString(); } }
+
+        int Count(string text) { return Output.Split(text).Length - 1; }
+
+        [Fact]
+        public void LeaderboardsTakeSignedInScoresAndSignInBeforeShowing()
+        {
+            Start(null);
+            Dictionary<string, long> boards = PlayGamesPlatform.Instance.Scores;
+            LeaderboardController.SubmitScore(LevelName.SnakeSmash, 12);
+            Assert.Equal(12, boards["LEADERBOARD_ID_SNAKE_SMASH"]);
+            LeaderboardController.OpenLeaderboards();
+            Assert.Contains("ShowLeaderboardUI (all leaderboards)" + Environment.NewLine, Output);
+
+            Assert.True(Platform.SignOut());
+            Assert.False(Platform.SignOut());
+            LeaderboardController.SubmitScore(LevelName.CrateEscape, 5);
+            Assert.False(boards.ContainsKey("LEADERBOARD_ID_CRATE_ESCAPE"));
+
+            int loggedIn = 0, failed = 0;
+            LeaderboardController.OnLoggedIn = () => loggedIn++;
+            LeaderboardController.OnFailedToShowLeaderboard = () => failed++;
+            PlayGamesPlatform.SignInSucceeds = false;
+            LeaderboardController.OpenLeaderboards(LevelName.BungeeBlast);
+            Assert.Equal(new[] { 0, 1 }, new[] { loggedIn, failed });
+            PlayGamesPlatform.SignInSucceeds = true;
+            LeaderboardController.OpenLeaderboards(LevelName.BungeeBlast);
+            Assert.Equal(new[] { 1, 1 }, new[] { loggedIn, failed });
+            Assert.True(Platform.IsSignedIn);
+            Assert.Contains("ShowLeaderboardUI 'LEADERBOARD_ID_BUNGEE_BLAST'" + Environment.NewLine, Output);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void EachLevelHasItsOwnBoardAndAZeroScoreIsNeverSent()
+        {
+            Start(null);
+            foreach (LevelName level in Levels)
+            {
+                LeaderboardController.SubmitScore(level, 0);
+                LeaderboardController.SubmitScore(level, 10 + (int)level);
+                LeaderboardController.OpenLeaderboards(level);
+            }
+            Assert.DoesNotContain("ReportScore 0 ", Output);
+            Dictionary<string, long> boards = PlayGamesPlatform.Instance.Scores;
+            Assert.Equal(4, boards.Count);
+            foreach (LevelName level in Levels)
+            {
+                string id = boards.Single(b => b.Key.Replace("_", "") == "LEADERBOARDID" + level.ToString().ToUpperInvariant()).Key;
+                Assert.Equal(10 + (int)level, boards[id]);
+                Assert.Contains("ShowLeaderboardUI '" + id + "'" + Environment.NewLine, Output);
+            }
+        }
+
+        [Fact]
+        public void FacebookSignsInAfterItsInitAndSharesTheScore()
+        {
+            Host.Start(null);
+            FacebookSignIn facebook = GameManager.Instance.Facebook;
+            List<string> results = new List<string>();
+            facebook.SignIn(() => results.Add("in"), () => results.Add("failed"));
+            Assert.Empty(results);
+            Run(0.1f);
+            Assert.Equal(new[] { "in" }, results);
+            facebook.SignOut();
+            Assert.False(facebook.IsSignedIn);
+            FB.LoginSucceeds = false;
+            facebook.SignIn(() => results.Add("in"), () => results.Add("cancelled"));
+            FB.LoginSucceeds = true;
+            Engine.InternetReachable = false;
+            facebook.SignIn(() => results.Add("in"), () => results.Add("error"));
+            Engine.InternetReachable = true;
+            Assert.Equal(new[] { "in", "cancelled", "error" }, results);
+            Assert.Contains("Login cancelled by Player", Output);
+            Assert.Contains("Error Response: Network unavailable", Output);
+
+            FacebookHandler handler = facebook._FBActions;
+            handler.PostRandomFacebookMessage(42, LevelName.WheelOfMisfortune);
+            Assert.Contains("42", FB.Feeds.Last());
+            Assert.Contains("Wheel Of Misfortune", FB.Feeds.Last());
+            int posted = 0;
+            handler.WallFeed("", "Title", "Caption", "Scored", "", () => posted++);
+            handler.WallFeed("Short", onSuccess: () => posted++);
+            Assert.Equal(2, posted);
+            Assert.Contains("'Scored' link http://game.example/challenges/ picture http://studio.example/", Output);
+            Assert.Contains("'Short' link game.example/challenges/ picture http://studio.example/", Output);
+
+            FB.Recipients.AddRange(new[] { "ann", "bob" });
+            int invited = -1;
+            handler.AppRequestAsFriendSelector(n => invited = n);
+            Assert.Equal(2, invited);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void FeedAnswersCallBackOnlyWithAPostIdAndLogTheRest()
+        {
+            Start(null);
+            FacebookHandler handler = new FacebookHandler();
+            int posted = 0;
+            Engine.InternetReachable = false;
+            handler.WallFeed("Offline", onSuccess: () => posted++);
+            Assert.Contains("Error: Error Response: Network unavailable", Output);
+            MethodInfo callback = typeof(FacebookHandler).GetMethod("Callback", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (string text in new[] { "", "{\"cancelled\":true}", "{\"id\":\"7\"}" })
+                callback.Invoke(handler, new object[] { new FBResult(text, null) });
+            Assert.Equal(1, posted);
+            Assert.Contains("Empty Response", Output);
+            Assert.Contains("Success Response: {\"cancelled\":true}", Output);
+        }
+
+        [Fact]
+        public void AdvertTestButtonsShowAnInterstitialAndARewardedVideo()
+        {
+            Engine.DebugBuild = true;
+            SponsorPayPlugin.AdsAvailable = true;
+            Start(null, 1f);
+            Assert.Contains("SponsorPay: SetLogLevel Verbose", Output);
+            string id = PlayerPrefs.GetString("UserID");
+            Assert.Matches("^[a-z]{32}$", id);
+            Host.Gui("SPShowInterstitialAd");
+            Host.Gui("SPShowRewardedVideo");
+            Run(0.1f);
+            Assert.Contains("OnDoneInterstitial: True ... Info: Interstitial Ads: Ad Closed.", Output);
+            Assert.Contains("OnDoneRewardedVideo: True ... Info: CLOSE_FINISHED", Output);
+            Assert.Contains("design Adverts:RewardedVideo:Shown", GameAnalytics.Events);
+
+            SponsorPayPlugin.AdsAvailable = false;
+            Host.Gui("SPShowInterstitialAd");
+            Host.Gui("SPShowRewardedVideo");
+            Run(0.1f);
+            Assert.Contains("OnDoneInterstitial: False ... Info: Interstitial Ad: Ad NOT available!", Output);
+            Assert.Contains("OnDoneRewardedVideo: False ... Info: Rewarded Videos: Video NOT available!", Output);
+
+            Start(null, 1f);
+            Assert.Equal(2, Count("SponsorPay: Start app YOUR_APP_ID user " + id));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void OnlyAFinishedVideoOrAClosedInterstitialIsASuccess()
+        {
+            SponsorPayPlugin.AdsAvailable = true;
+            Start(null, 1f);
+            AdvertManager adverts = GameManager.Instance.AdvertManager;
+            List<string> done = new List<string>();
+            adverts.SPShowRewardedVideo((ok, info) => done.Add(ok + " " + info));
+            foreach (string result in new[] { "CLOSE_ABORTED", "ERROR", "SOMETHING_ELSE" })
+                adverts.OnMBEResultReceived(result);
+            Engine.InternetReachable = false;
+            adverts.SPShowInterstitialAd((ok, info) => done.Add(ok + " " + info));
+            Assert.Equal(new[] { "True CLOSE_FINISHED", "False CLOSE_ABORTED", "False ERROR",
+                "False Interstitial Ad: Error receiving Ad. Message: No network connection" }, done);
+            Assert.Equal(4, GameAnalytics.Events.Count(e => e == "design Adverts:RewardedVideo:Shown"));
+        }
+
+        [Fact]
+        public void AnalyticsTestButtonAndEveryEventMethodSendTheirOwnEvent()
+        {
+            Engine.DebugBuild = true;
+            Start(null);
+            Host.Gui("Test 5");
+            Host.Gui("1");
+            Run(0.1f);
+            Assert.Equal(new[] { "design GameStarted", "design GameStarted" }, GameAnalytics.Events);
+
+            Dictionary<string, string> prefixes = new Dictionary<string, string>
+                { { "SnakeSmash", "SS:" }, { "BungeeBlast", "BB:" }, { "CrateEscape", "CE:" }, { "WheelOfMisfortune", "WOM:" } };
+            GameAnalytics.Events.Clear();
+            foreach (MethodInfo m in typeof(GA).GetMethods(BindingFlags.Public | BindingFlags.Static))
+            {
+                int before = GameAnalytics.Events.Count;
+                m.Invoke(null, m.GetParameters().Select(p => (object)7).ToArray());
+                List<string> sent = GameAnalytics.Events.Skip(before).ToList();
+                string level = m.Name.Split('_')[0];
+                Assert.StartsWith("design " + (prefixes.ContainsKey(level) ? prefixes[level] : ""), sent[0]);
+                Assert.Equal(m.GetParameters().Length == 1, sent[0].EndsWith(" 7"));
+                if (m.Name.EndsWith("_Started") && level != "Game" || m.Name.EndsWith("_Finished"))
+                    Assert.Equal("progression " + (m.Name.EndsWith("_Started") ? "Start:" + level + ":Started" : "Complete:" + level + ":Finished"), sent[1]);
+            }
+            Assert.Equal(GameAnalytics.Events.Count, GameAnalytics.Events.Distinct().Count());
+        }
+
+        [Fact]
+        public void LogHandlerWritesEachLineToLogTxtAndForwardsWarnings()
+        {
+            Start(null);
+            Debug.Log("hello log");
+            Debug.LogWarning("careful");
+            Host.AppPause(true);
+            string path = Path.Combine(DataPath, "Log.txt");
+            string log = File.ReadAllText(path);
+            Assert.StartsWith("\n\n=============== Game started ================\n\n", log);
+            Assert.Contains(" Log \n hello log\n", log);
+            Assert.Contains(" Warning \n careful\n", log);
+            Assert.Contains("error Warning careful", GameAnalytics.Events);
+            Debug.Log("last words");
+            Application.Quit();
+            Assert.Contains("last words", File.ReadAllText(path));
+        }
+
+        [Fact]
+        public void ALogOverFiveMegabytesIsCutToItsFirstHalfAtStart()
+        {
+            string path = Path.Combine(DataPath, "Log.txt");
+            File.WriteAllText(path, new string('a', 3000000) + new string('b', 3000000));
+            Start(null);
+            Host.AppPause(true);
+            string log = File.ReadAllText(path);
+            Assert.StartsWith(new string('a', 3000000) + "\n\n=============== Game started", log);
+            Assert.DoesNotContain("bbb", log);
+        }
+
+        [Fact]
+        public void SceneMusicUsesTheSavedVolumesRepeatsAndChanges()
+        {
+            // The audio jobs run in a world holding only the objects they need.
+            GameSettingsDataManager saved = new GameSettingsDataManager();
+            saved.Set("MusicVolume", 0.5f);
+            saved.Set("SoundsVolume", 0.25f);
+            saved.Save();
+            Engine.Reset();
+            SceneAudioManager music = Common.SceneAudio().GetComponent<SceneAudioManager>();
+            AudioSource source = music.audio;
+            Assert.True(source.isPlaying);
+            Assert.Equal(new[] { 0.5f, 0.25f }, new[] { source.volume, music.SoundEffectsVolume });
+
+            float start = Time.time, again = 0f;
+            bool ended = false;
+            while (again == 0f && Time.time < start + 6f)
+            {
+                Host.Frame();
+                if (!source.isPlaying) ended = true;
+                else if (ended) again = Time.time - start;
+            }
+            Assert.InRange(again, 2.99f, 5.05f);
+
+            SoundEffectManager effect = Common.Sound<SoundEffectManager>("Hit", null);
+            music.EnableSound(false);
+            Assert.Equal(new[] { 0f, 0f, 0f }, new[] { source.volume, effect.AudioSource.volume, AudioListener.volume });
+            Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
+            music.EnableSound(true);
+            Assert.Equal(new[] { 1f, 1f, 1f }, new[] { source.volume, effect.AudioSource.volume, AudioListener.volume });
+            Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
+
+            AudioClip next = Clip("Next");
+            music.ChangeBackgroundMusic(next);
+            float lowest = 1f;
+            while (source.clip != next) { Host.Frame(); lowest = Math.Min(lowest, source.volume); }
+            Assert.InRange(lowest, 0f, 0.1f);
+            Assert.True(source.isPlaying);
+            Run(1.5f);
+            Assert.Equal(1f, source.volume);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void SoundEffectsUseTheirRangePlayOnceFadeAndPlayOnCollisions()
+        {
+            Engine.Reset();
+            Engine.BeginBuild();
+            SceneAudioManager music = Common.SceneAudio().GetComponent<SceneAudioManager>();
+            SoundEffectManager medium = Common.Sound<SoundEffectManager>("Medium", null);
+            SoundEffectManager far = Common.Sound<SoundEffectManager>("Far", null);
+            far._soundRange = SoundEffectsManager.SoundRange.VeryLong;
+            SoundEffectManager custom = Common.Sound<SoundEffectManager>("Custom", null);
+            Set(custom, "_soundRange", SoundEffectsManager.SoundRange.Custom);
+            custom.customRange = 7;
+            custom.customSpread = 45;
+            custom._randomizePitch = true;
+            SoundEffectPlayRandom random = Common.Sound<SoundEffectPlayRandom>("Random", null);
+            foreach (SoundEffectsManager quiet in new SoundEffectsManager[] { custom, random })
+                quiet.GetComponent<AudioSource>().playOnAwake = false;
+            GameObject floor = Obj("Floor", null, new Vector3(0f, -3f, 0f), layer: "Poles");
+            Add<BoxCollider>(floor).size = new Vector3(20f, 1f, 20f);
+            SoundEffectPlayOnCollide[] bells = new SoundEffectPlayOnCollide[2];
+            for (int i = 0; i < 2; i++)
+            {
+                bells[i] = Common.Sound<SoundEffectPlayOnCollide>("Bell" + i, null);
+                bells[i].transform.position = new Vector3(i * 5f, 0f, 0f);
+                bells[i].GetComponent<AudioSource>().playOnAwake = false;
+                bells[i].GetComponent<AudioSource>().clip.length = 5f;
+                bells[i]._collideWith = Mask(i == 0 ? "Poles" : "Player");
+                Add<SphereCollider>(bells[i].gameObject);
+                Add<Rigidbody>(bells[i].gameObject);
+            }
+            Engine.EndBuild();
+
+            Assert.Equal(new[] { 10f, 180f, 50f, 360f, 7f, 45f }, new[] { medium.AudioSource.minDistance, medium.AudioSource.spread,
+                far.AudioSource.minDistance, far.AudioSource.spread, custom.AudioSource.minDistance, custom.AudioSource.spread });
+            Assert.Equal(new[] { 800f, 0f }, new[] { medium.AudioSource.maxDistance, medium.AudioSource.dopplerLevel });
+            Assert.True(medium.IsPlaying && !medium.AudioSource.playOnAwake);
+            medium.Play();
+            Assert.Single(music.PlayingAudioSources, medium.AudioSource);
+            medium.Stop();
+            Assert.False(medium.IsPlaying);
+            Assert.DoesNotContain(medium.AudioSource, music.PlayingAudioSources);
+
+            custom.Play();
+            Assert.InRange(custom.AudioSource.pitch, 1f, 1.5f);
+            Assert.NotEqual(1f, custom.AudioSource.pitch);
+            random.Play();
+            Assert.Contains(random.AudioSource.clip, random._soundEffects);
+            medium.PlayDelayed(0.5f);
+            far.FadoOut(0.5f);
+            Run(0.3f);
+            Assert.Equal(0f, medium.AudioSource.time);
+            Run(0.4f);
+            Assert.True(medium.AudioSource.time > 0f);
+
+            Run(1f);
+            Assert.False(far.IsPlaying);
+            Assert.InRange(far.AudioSource.volume, 0f, 0.01f);
+            Assert.True(bells[0].IsPlaying);
+            Assert.False(bells[1].IsPlaying);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void DeviceIndicatorScreenshotKeyAndFpsCounter()
+        {
+            Engine.DebugBuild = true;
+            Start(null);
+            Device.ShowActivityIndicator();
+            Assert.True(Handheld.activityIndicatorShown);
+            Assert.Equal(AndroidActivityIndicatorStyle.Large, Handheld.activityIndicatorStyle);
+            Device.HideActivityIndicator();
+            Assert.False(Handheld.activityIndicatorShown);
+
+            Host.Key(KeyCode.Space);
+            Run(0.1f);
+            Host.Key(KeyCode.Space);
+            Run(0.1f);
+            Assert.True(File.Exists(Path.Combine(DataPath, "Screenshot1.png")));
+            Assert.True(File.Exists(Path.Combine(DataPath, "Screenshot2.png")));
+
+            Engine.Reset();
+            GameObject counter = Obj("FPS");
+            Text text = Add<Text>(counter);
+            Add<FPS>(counter).uiText = text;
+            float frameTime = Engine.FrameTime;
+            try
+            {
+                Run(0.6f);
+                Assert.Equal("50.00 FPS", text.text);
+                Assert.Equal(Color.green, text.color);
+                Engine.FrameTime = 0.05f;
+                Run(1f);
+                Assert.Equal("20.00 FPS", text.text);
+                Assert.Equal(Color.yellow, text.color);
+                Engine.FrameTime = 0.2f;
+                Run(1.5f);
+                Assert.Equal("5.00 FPS", text.text);
+                Assert.Equal(Color.red, text.color);
+            }
+            finally { Engine.FrameTime = frameTime; }
+        }
+    }
+}

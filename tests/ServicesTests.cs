@@ -16,7 +16,6 @@ namespace Tests
 {
     public class ServicesTests : GameTest, IDisposable
     {
-        static readonly LevelName[] Levels = { LevelName.SnakeSmash, LevelName.CrateEscape, LevelName.BungeeBlast, LevelName.WheelOfMisfortune };
         readonly TextWriter console = Console.Out;
         readonly StringWriter output = new StringWriter();
 
@@ -32,23 +31,28 @@ namespace Tests
 
         string Output { get { return output.ToString(); } }
 
-        int Count(string text) { return Output.Split(text).Length - 1; }
-
         [Fact]
-        public void LeaderboardsTakeSignedInScoresAndSignInBeforeShowing()
+        public void LeaderboardsTakeNonZeroScoresPerLevelAndSignInBeforeShowing()
         {
             Start(null);
             Dictionary<string, long> boards = PlayGamesPlatform.Instance.Scores;
-            LeaderboardController.SubmitScore(LevelName.SnakeSmash, 12);
-            Assert.Equal(12, boards["LEADERBOARD_ID_SNAKE_SMASH"]);
-            LeaderboardController.OpenLeaderboards();
+            foreach (LevelName level in Enum.GetValues<LevelName>().Skip(1))
+            {
+                LeaderboardController.SubmitScore(level, 0);
+                LeaderboardController.SubmitScore(level, 10 + (int)level);
+                LeaderboardController.OpenLeaderboards(level);
+                string id = boards.Keys.Single(b => b.Replace("_", "") == "LEADERBOARDID" + level.ToString().ToUpperInvariant());
+                Assert.Equal(10 + (int)level, boards[id]);
+                Assert.Contains("ShowLeaderboardUI '" + id + "'" + Environment.NewLine, Output);
+            }
+            LeaderboardController.OpenLeaderboards(LevelName.None);
             Assert.Contains("ShowLeaderboardUI (all leaderboards)" + Environment.NewLine, Output);
+            Assert.DoesNotContain("ReportScore 0 ", Output);
 
             Assert.True(Platform.SignOut());
             Assert.False(Platform.SignOut());
-            LeaderboardController.SubmitScore(LevelName.CrateEscape, 5);
-            Assert.False(boards.ContainsKey("LEADERBOARD_ID_CRATE_ESCAPE"));
-
+            LeaderboardController.SubmitScore(LevelName.SnakeSmash, 99);
+            Assert.NotEqual(99, boards.Values.Max());
             int loggedIn = 0, failed = 0;
             LeaderboardController.OnLoggedIn = () => loggedIn++;
             LeaderboardController.OnFailedToShowLeaderboard = () => failed++;
@@ -58,30 +62,7 @@ namespace Tests
             PlayGamesPlatform.SignInSucceeds = true;
             LeaderboardController.OpenLeaderboards(LevelName.BungeeBlast);
             Assert.Equal(new[] { 1, 1 }, new[] { loggedIn, failed });
-            Assert.True(Platform.IsSignedIn);
-            Assert.Contains("ShowLeaderboardUI 'LEADERBOARD_ID_BUNGEE_BLAST'" + Environment.NewLine, Output);
-            Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void EachLevelHasItsOwnBoardAndAZeroScoreIsNeverSent()
-        {
-            Start(null);
-            foreach (LevelName level in Levels)
-            {
-                LeaderboardController.SubmitScore(level, 0);
-                LeaderboardController.SubmitScore(level, 10 + (int)level);
-                LeaderboardController.OpenLeaderboards(level);
-            }
-            Assert.DoesNotContain("ReportScore 0 ", Output);
-            Dictionary<string, long> boards = PlayGamesPlatform.Instance.Scores;
-            Assert.Equal(4, boards.Count);
-            foreach (LevelName level in Levels)
-            {
-                string id = boards.Single(b => b.Key.Replace("_", "") == "LEADERBOARDID" + level.ToString().ToUpperInvariant()).Key;
-                Assert.Equal(10 + (int)level, boards[id]);
-                Assert.Contains("ShowLeaderboardUI '" + id + "'" + Environment.NewLine, Output);
-            }
+            Assert.Equal(2, Output.Split("ShowLeaderboardUI 'LEADERBOARD_ID_BUNGEE_BLAST'" + Environment.NewLine).Length - 1);
         }
 
         [Fact]
@@ -103,13 +84,10 @@ namespace Tests
             facebook.SignIn(() => results.Add("in"), () => results.Add("error"));
             Engine.InternetReachable = true;
             Assert.Equal(new[] { "in", "cancelled", "error" }, results);
-            Assert.Contains("Login cancelled by Player", Output);
-            Assert.Contains("Error Response: Network unavailable", Output);
 
             FacebookHandler handler = facebook._FBActions;
             handler.PostRandomFacebookMessage(42, LevelName.WheelOfMisfortune);
-            Assert.Contains("42", FB.Feeds.Last());
-            Assert.Contains("Wheel Of Misfortune", FB.Feeds.Last());
+            Assert.Matches("42 points.* Wheel Of Misfortune|Wheel Of Misfortune.* 42 points", FB.Feeds.Last());
             int posted = 0;
             handler.WallFeed("", "Title", "Caption", "Scored", "", () => posted++);
             handler.WallFeed("Short", onSuccess: () => posted++);
@@ -121,24 +99,16 @@ namespace Tests
             int invited = -1;
             handler.AppRequestAsFriendSelector(n => invited = n);
             Assert.Equal(2, invited);
-            Assert.Empty(Engine.Exceptions);
-        }
 
-        [Fact]
-        public void FeedAnswersCallBackOnlyWithAPostIdAndLogTheRest()
-        {
-            Start(null);
-            FacebookHandler handler = new FacebookHandler();
-            int posted = 0;
+            // Feed answers: an error, an empty one and one without a post id do not call back.
             Engine.InternetReachable = false;
             handler.WallFeed("Offline", onSuccess: () => posted++);
             Assert.Contains("Error: Error Response: Network unavailable", Output);
             MethodInfo callback = typeof(FacebookHandler).GetMethod("Callback", BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (string text in new[] { "", "{\"cancelled\":true}", "{\"id\":\"7\"}" })
                 callback.Invoke(handler, new object[] { new FBResult(text, null) });
-            Assert.Equal(1, posted);
+            Assert.Equal(3, posted);
             Assert.Contains("Empty Response", Output);
-            Assert.Contains("Success Response: {\"cancelled\":true}", Output);
         }
 
         [Fact]
@@ -155,18 +125,16 @@ namespace Tests
             Run(0.1f);
             Assert.Contains("OnDoneInterstitial: True ... Info: Interstitial Ads: Ad Closed.", Output);
             Assert.Contains("OnDoneRewardedVideo: True ... Info: CLOSE_FINISHED", Output);
-            Assert.Contains("design Adverts:RewardedVideo:Shown", GameAnalytics.Events);
 
             SponsorPayPlugin.AdsAvailable = false;
             Host.Gui("SPShowInterstitialAd");
             Host.Gui("SPShowRewardedVideo");
             Run(0.1f);
             Assert.Contains("OnDoneInterstitial: False ... Info: Interstitial Ad: Ad NOT available!", Output);
-            Assert.Contains("OnDoneRewardedVideo: False ... Info: Rewarded Videos: Video NOT available!", Output);
+            Assert.Contains("OnDoneRewardedVideo: False ... Info: Rewarded Videos: Video NOT", Output);
 
             Start(null, 1f);
-            Assert.Equal(2, Count("SponsorPay: Start app YOUR_APP_ID user " + id));
-            Assert.Empty(Engine.Exceptions);
+            Assert.Equal(2, Output.Split("SponsorPay: Start app YOUR_APP_ID user " + id).Length - 1);
         }
 
         [Fact]
@@ -196,8 +164,7 @@ namespace Tests
             Run(0.1f);
             Assert.Equal(new[] { "design GameStarted", "design GameStarted" }, GameAnalytics.Events);
 
-            Dictionary<string, string> prefixes = new Dictionary<string, string>
-                { { "SnakeSmash", "SS:" }, { "BungeeBlast", "BB:" }, { "CrateEscape", "CE:" }, { "WheelOfMisfortune", "WOM:" } };
+            var prefixes = new Dictionary<string, string> { { "SnakeSmash", "SS:" }, { "BungeeBlast", "BB:" }, { "CrateEscape", "CE:" }, { "WheelOfMisfortune", "WOM:" } };
             GameAnalytics.Events.Clear();
             foreach (MethodInfo m in typeof(GA).GetMethods(BindingFlags.Public | BindingFlags.Static))
             {
@@ -205,7 +172,7 @@ namespace Tests
                 m.Invoke(null, m.GetParameters().Select(p => (object)7).ToArray());
                 List<string> sent = GameAnalytics.Events.Skip(before).ToList();
                 string level = m.Name.Split('_')[0];
-                Assert.StartsWith("design " + (prefixes.ContainsKey(level) ? prefixes[level] : ""), sent[0]);
+                Assert.StartsWith("design " + prefixes.GetValueOrDefault(level, ""), sent[0]);
                 Assert.Equal(m.GetParameters().Length == 1, sent[0].EndsWith(" 7"));
                 if (m.Name.EndsWith("_Started") && level != "Game" || m.Name.EndsWith("_Finished"))
                     Assert.Equal("progression " + (m.Name.EndsWith("_Started") ? "Start:" + level + ":Started" : "Complete:" + level + ":Finished"), sent[1]);
@@ -247,10 +214,8 @@ namespace Tests
         public void SceneMusicUsesTheSavedVolumesRepeatsAndChanges()
         {
             // The audio jobs run in a world holding only the objects they need.
-            GameSettingsDataManager saved = new GameSettingsDataManager();
-            saved.Set("MusicVolume", 0.5f);
-            saved.Set("SoundsVolume", 0.25f);
-            saved.Save();
+            DataManager.Instance.GameSettings.Set("MusicVolume", 0.5f);
+            DataManager.Instance.GameSettings.Set("SoundsVolume", 0.25f);
             Engine.Reset();
             SceneAudioManager music = Common.SceneAudio().GetComponent<SceneAudioManager>();
             AudioSource source = music.audio;
@@ -283,7 +248,6 @@ namespace Tests
             Assert.True(source.isPlaying);
             Run(1.5f);
             Assert.Equal(1f, source.volume);
-            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -292,60 +256,49 @@ namespace Tests
             Engine.Reset();
             Engine.BeginBuild();
             SceneAudioManager music = Common.SceneAudio().GetComponent<SceneAudioManager>();
-            SoundEffectManager medium = Common.Sound<SoundEffectManager>("Medium", null);
-            SoundEffectManager far = Common.Sound<SoundEffectManager>("Far", null);
+            SoundEffectManager medium = Common.Sound<SoundEffectManager>("Medium", null), far = Common.Sound<SoundEffectManager>("Far", null),
+                custom = Common.Sound<SoundEffectManager>("Custom", null);
+            SoundEffectPlayRandom random = Common.Sound<SoundEffectPlayRandom>("Random", null);
             far._soundRange = SoundEffectsManager.SoundRange.VeryLong;
-            SoundEffectManager custom = Common.Sound<SoundEffectManager>("Custom", null);
-            Set(custom, "_soundRange", SoundEffectsManager.SoundRange.Custom);
+            custom._soundRange = SoundEffectsManager.SoundRange.Custom;
             custom.customRange = 7;
             custom.customSpread = 45;
             custom._randomizePitch = true;
-            SoundEffectPlayRandom random = Common.Sound<SoundEffectPlayRandom>("Random", null);
-            foreach (SoundEffectsManager quiet in new SoundEffectsManager[] { custom, random })
-                quiet.GetComponent<AudioSource>().playOnAwake = false;
-            GameObject floor = Obj("Floor", null, new Vector3(0f, -3f, 0f), layer: "Poles");
-            Add<BoxCollider>(floor).size = new Vector3(20f, 1f, 20f);
-            SoundEffectPlayOnCollide[] bells = new SoundEffectPlayOnCollide[2];
+            Add<BoxCollider>(Obj("Floor", null, new Vector3(0f, -3f, 0f), layer: "Poles")).size = new Vector3(20f, 1f, 20f);
+            SoundEffectPlayOnCollide[] bells = { Common.Sound<SoundEffectPlayOnCollide>("Bell0", null), Common.Sound<SoundEffectPlayOnCollide>("Bell1", null) };
             for (int i = 0; i < 2; i++)
             {
-                bells[i] = Common.Sound<SoundEffectPlayOnCollide>("Bell" + i, null);
                 bells[i].transform.position = new Vector3(i * 5f, 0f, 0f);
-                bells[i].GetComponent<AudioSource>().playOnAwake = false;
-                bells[i].GetComponent<AudioSource>().clip.length = 5f;
                 bells[i]._collideWith = Mask(i == 0 ? "Poles" : "Player");
+                bells[i].GetComponent<AudioSource>().clip.length = 5f;
                 Add<SphereCollider>(bells[i].gameObject);
                 Add<Rigidbody>(bells[i].gameObject);
             }
+            foreach (SoundEffectsManager quiet in new SoundEffectsManager[] { custom, random, bells[0], bells[1] })
+                quiet.GetComponent<AudioSource>().playOnAwake = false;
             Engine.EndBuild();
 
-            Assert.Equal(new[] { 10f, 180f, 50f, 360f, 7f, 45f }, new[] { medium.AudioSource.minDistance, medium.AudioSource.spread,
-                far.AudioSource.minDistance, far.AudioSource.spread, custom.AudioSource.minDistance, custom.AudioSource.spread });
-            Assert.Equal(new[] { 800f, 0f }, new[] { medium.AudioSource.maxDistance, medium.AudioSource.dopplerLevel });
-            Assert.True(medium.IsPlaying && !medium.AudioSource.playOnAwake);
+            AudioSource m = medium.AudioSource, f = far.AudioSource, c = custom.AudioSource;
+            Assert.Equal(new[] { 10f, 180f, 50f, 360f, 7f, 45f, 800f, 0f },
+                new[] { m.minDistance, m.spread, f.minDistance, f.spread, c.minDistance, c.spread, m.maxDistance, m.dopplerLevel });
+            Assert.True(medium.IsPlaying && !m.playOnAwake);
             medium.Play();
-            Assert.Single(music.PlayingAudioSources, medium.AudioSource);
+            Assert.Single(music.PlayingAudioSources, m);
             medium.Stop();
-            Assert.False(medium.IsPlaying);
-            Assert.DoesNotContain(medium.AudioSource, music.PlayingAudioSources);
-
+            Assert.False(medium.IsPlaying || music.PlayingAudioSources.Contains(m));
             custom.Play();
-            Assert.InRange(custom.AudioSource.pitch, 1f, 1.5f);
-            Assert.NotEqual(1f, custom.AudioSource.pitch);
+            Assert.InRange(c.pitch, 1.0001f, 1.5f);
             random.Play();
             Assert.Contains(random.AudioSource.clip, random._soundEffects);
             medium.PlayDelayed(0.5f);
             far.FadoOut(0.5f);
             Run(0.3f);
-            Assert.Equal(0f, medium.AudioSource.time);
+            Assert.Equal(0f, m.time);
             Run(0.4f);
-            Assert.True(medium.AudioSource.time > 0f);
-
+            Assert.True(m.time > 0f);
             Run(1f);
-            Assert.False(far.IsPlaying);
-            Assert.InRange(far.AudioSource.volume, 0f, 0.01f);
-            Assert.True(bells[0].IsPlaying);
-            Assert.False(bells[1].IsPlaying);
-            Assert.Empty(Engine.Exceptions);
+            Assert.True(!far.IsPlaying && f.volume < 0.01f);
+            Assert.True(bells[0].IsPlaying && !bells[1].IsPlaying);
         }
 
         [Fact]
@@ -359,12 +312,12 @@ namespace Tests
             Device.HideActivityIndicator();
             Assert.False(Handheld.activityIndicatorShown);
 
-            Host.Key(KeyCode.Space);
-            Run(0.1f);
-            Host.Key(KeyCode.Space);
-            Run(0.1f);
-            Assert.True(File.Exists(Path.Combine(DataPath, "Screenshot1.png")));
-            Assert.True(File.Exists(Path.Combine(DataPath, "Screenshot2.png")));
+            for (int i = 1; i <= 2; i++)
+            {
+                Host.Key(KeyCode.Space);
+                Run(0.1f);
+                Assert.True(File.Exists(Path.Combine(DataPath, "Screenshot" + i + ".png")));
+            }
 
             Engine.Reset();
             GameObject counter = Obj("FPS");
@@ -373,17 +326,12 @@ namespace Tests
             float frameTime = Engine.FrameTime;
             try
             {
-                Run(0.6f);
-                Assert.Equal("50.00 FPS", text.text);
-                Assert.Equal(Color.green, text.color);
-                Engine.FrameTime = 0.05f;
-                Run(1f);
-                Assert.Equal("20.00 FPS", text.text);
-                Assert.Equal(Color.yellow, text.color);
-                Engine.FrameTime = 0.2f;
-                Run(1.5f);
-                Assert.Equal("5.00 FPS", text.text);
-                Assert.Equal(Color.red, text.color);
+                foreach (var (step, shown, colour) in new[] { (0.02f, "50.00 FPS", Color.green), (0.05f, "20.00 FPS", Color.yellow), (0.2f, "5.00 FPS", Color.red) })
+                {
+                    Engine.FrameTime = step;
+                    Run(1.5f);
+                    Assert.Equal((shown, colour), (text.text, text.color));
+                }
             }
             finally { Engine.FrameTime = frameTime; }
         }

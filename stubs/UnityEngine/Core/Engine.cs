@@ -36,6 +36,7 @@ namespace UnityEngine
         /// <summary>Clears the world, time, input and every module's static state (scenes stay registered).</summary>
         public static void Reset()
         {
+            foreach (GameObject go in all) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
             all.Clear(); destroyQueue.Clear(); coroutines.Clear();
             pendingLevel = null; fixedAccumulator = 0f; Building = false; QuitRequested = false;
             Exceptions.Clear();

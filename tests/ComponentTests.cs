@@ -268,9 +268,7 @@ namespace Tests
             {
                 player = Obj("Phero", null, Vector3.zero, "Player", "Player").transform;
                 target = Obj("Cage", null, new Vector3(-40f, 0f, 0f)).transform;
-                madu = Add<MaduFollow>(Obj("Madu", null, new Vector3(0f, 0f, -8f)));
-                madu._playerTrans = player;
-                madu._avoidanceLayerMask = Mask("Traps");
+                madu = Decor.Madu(player);
             });
             Assert.Equal(new Vector3(0f, 5f, -8f), madu.transform.position);
             player.position = new Vector3(40f, 0f, 0f);
@@ -294,7 +292,7 @@ namespace Tests
             Assert.True(madu.transform.position.x > -34f);             // back on its way to the player
 
             Vector3 at = madu.transform.position;
-            GameObject rock = Obj("Rock", null, at, null, "Traps");
+            GameObject rock = Obj("Pole", null, at, null, "Poles");
             Add<SphereCollider>(rock).radius = 20f;
             Host.Run(0.5f);
             Assert.True(madu.transform.position.z < at.z);

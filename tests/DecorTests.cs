@@ -28,6 +28,7 @@ namespace Tests
                 torch = Add<Torch>(Obj("Torch"));
                 torch._flames = Add<ParticleSystem>(Obj("Flames", torch.transform));
                 torch._light = Add<SpriteRenderer>(Obj("Light", torch.transform));
+                Decor.Rope(null, new Vector3(0f, 20f, 0f), Obj("Phero").transform);
                 effect = Common.Effect("CutEffect");
                 Decor.FrontParticles(effect);
             });
@@ -48,6 +49,11 @@ namespace Tests
             Assert.Equal(Color.green, torch._flames.startColor);
             Assert.Equal(Color.green, torch._light.color);
             Assert.Equal(new Vector3(3f, 3f, 1f), torch._light.transform.localScale);
+
+            GameObject.Find("Phero").transform.position = new Vector3(2f, 3f, 0f);
+            Host.Frame();
+            LineRenderer rope = GameObject.Find("Rope").GetComponent<LineRenderer>();
+            Assert.Equal(new[] { new Vector3(0f, 20f, 0f), new Vector3(2f, 3f, 0f) }, new[] { rope.GetPosition(0), rope.GetPosition(1) });
 
             ParticleSystem shown = (ParticleSystem)UnityEngine.Object.Instantiate(effect);
             Assert.Equal("UIFrontRender", shown.renderer.sortingLayerName);

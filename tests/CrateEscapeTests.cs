@@ -120,7 +120,7 @@ namespace Tests
             Host.Tap(p.x, p.y);
             Run(0.5f);
             Assert.Same(box, Boxes._attachedBox);
-            Assert.True(Bands.HasPickupBandage);
+            Assert.Equal(Bandage.BandageState.Lifting, Bands.PickupBandage.CurrentBandageState);
             Assert.Equal(0, Bands._maxBandageCount);
             Run(2f);
             Assert.Equal("7", box.txtTime.text);

@@ -19,7 +19,8 @@ namespace Example
         {
             Common.SceneAudio();
             Common.MainCamera(CameraPosition);
-            Common.Player(PheroPosition);
+            // Bands here are for the boxes only: they stick to nothing else.
+            Common.Player(PheroPosition).GetComponent<BandageManager>()._bandagesStickTo = Mask("PickUpObjects");
             Common.LevelAreas(CameraPosition);
             UI ui = Common.Canvas(LevelName.CrateEscape, null);
 

@@ -23,7 +23,7 @@ public class FPS : MonoBehaviour {
         timeleft -= Time.deltaTime;
         // Scaling by timeScale reports frames per game second; at timeScale 0 each frame adds
         // zero.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.timeScale / Time.unscaledDeltaTime;
         frames++;
 
         if (timeleft <= 0.0) {

@@ -636,6 +636,7 @@ public class UI : MonoBehaviour {
 
         Combo.SetActive(false);
         Combo.ComboShown = false;
+        ComboPanel.scoreModifier = 1;
 
         // The FPS counter appears only in development builds.
         if (Debug.isDebugBuild) {

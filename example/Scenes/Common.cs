@@ -182,7 +182,8 @@ namespace Example
             combo._txtCombo = Text("ComboHits", combo._comboGroup);
             combo._modifierGroup = (RectTransform)Panel("ModifierGroup", comboGroup.transform).transform;
             combo._txtModifier = Text("ComboModifier", combo._modifierGroup);
-            combo._comboGroupGraphics = new Graphic[] { combo._txtCombo, combo._txtModifier, Image("ComboBackground", combo._comboGroup) };
+            // The flashed graphics are glows: each fades in and out and then turns off.
+            combo._comboGroupGraphics = new Graphic[] { Image("ComboGlow", combo._comboGroup), Image("ModifierGlow", combo._modifierGroup) };
 
             GameObject paused = ui._pausedScreen = Panel("Paused", r, false);
             ui._btnResume = Button("Resume", paused.transform);
@@ -199,12 +200,14 @@ namespace Example
             ui._btnLeaderboards = Button("Leaderboards", over.transform);
             ui._btnShare = Button("Share", over.transform);
             Button overSound = Button("GameOverSound", over.transform);
-            ui._txtGameOverScore = Text("GameOverScore", over.transform);
+            ui._txtGameOverScore = Text("GameOverScore", over.transform, "0");
             GameObject high = Panel("HighScore", over.transform);
             HighscorePanel highscore = ui.HighScore = Add<HighscorePanel>(high);
             highscore._newHighscoreSound = Audio("NewHighscoreSFX", high.transform);
             highscore._imgLeftTrophy = Image("LeftTrophy", high.transform);
             highscore._imgRightTrophy = Image("RightTrophy", high.transform);
+            highscore._imgLeftTrophy.gameObject.SetActive(false);
+            highscore._imgRightTrophy.gameObject.SetActive(false);
             highscore._txtBestScore = Text("BestScore", high.transform);
 
             ui._btnSound = new[] { pausedSound, overSound };
@@ -224,6 +227,7 @@ namespace Example
             ui._btnStart.gameObject.SetActive(false);
 
             ui._txtErrorMessage = Text("Error", r);
+            ui._txtErrorMessage.gameObject.SetActive(false);
             Text fps = Text("FPS", r);
             Add<FPS>(fps.gameObject).uiText = fps;
             ui._fpsCounter = fps.gameObject;

@@ -165,6 +165,9 @@ namespace UnityEngine
 
         private static void SendEnter(Contact c)
         {
+            // A collider disabled by an earlier message of this step gets no more (e.g. a compound body's second collider).
+            if (!Live(c.a) || !Live(c.b))
+                return;
             if (c.trigger)
             {
                 Send(c.a, c.bodyA, "OnTriggerEnter", c.b);

@@ -36,6 +36,8 @@ namespace UnityEngine
         /// <summary>Clears the world, time, input and every module's static state (scenes stay registered).</summary>
         public static void Reset()
         {
+            // The old world's objects die silently, so statics that cached them (== null) look again.
+            foreach (GameObject go in all) { foreach (Component c in go.components) c.destroyed = true; go.destroyed = true; }
             all.Clear(); destroyQueue.Clear(); coroutines.Clear();
             pendingLevel = null; fixedAccumulator = 0f; Building = false; QuitRequested = false;
             Exceptions.Clear();

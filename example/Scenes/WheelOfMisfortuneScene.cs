@@ -68,7 +68,7 @@ namespace Example
             NormalScarabController normal = Add<NormalScarabController>(Obj("ScarabSpawner"));
             normal.scarabPrefab = Scarab("PooledScarab", true);
             normal._scarabColor = new Color(1f, 0.85f, 0.2f);
-            normal.clusterRadius = 3f;
+            normal.clusterRadius = 4f;
             normal.minScarabRadius = 1.8f;
             normal.minRadiusAroundPlayer = 10f;
             normal._scarabSize = 0.85f;

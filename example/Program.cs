@@ -1,7 +1,7 @@
 // The start: dotnet run --project example -- [scene] [options] [commands]
 // Commands are timed by seconds of real time since the start: "@2 click Start", "@3 tap 400 240",
 // "@4 drag 400 240 200 240", "@4 tapobj Pole1", "@5 dragobj Phero -200 0", "@5 key Escape",
-// "@6 appause", "@6.5 apresume", "@7 gui SPShowInterstitialAd", "@8 screen", "@20 quit".
+// "@6 appause", "@6.5 apresume", "@6 where BigWheel", "@7 gui SPShowInterstitialAd", "@8 screen", "@20 quit".
 // Options: --signin ok|fail, --facebook ok|cancel, --friends a,b, --ads yes|no, --data DIR,
 // --offline, --debug, --seed N, --run SECONDS (the same as environment variables GAME_SIGNIN, ...).
 using System;
@@ -64,6 +64,7 @@ namespace Example
                 case "apresume": Host.AppPause(false); break;
                 case "gui": Host.Gui(string.Join(" ", w, 1, w.Length - 1)); break;
                 case "screen": Host.Screen(); break;
+                case "where": { GameObject go = GameObject.Find(w[1]); Debug.Log("host: " + w[1] + (go == null ? " not active" : " at " + go.transform.position + ", turned " + go.transform.eulerAngles.z.ToString("0.0"))); break; }
                 case "quit": Engine.Quit(); break;
                 default: Debug.LogWarning("host: unknown command " + w[0]); break;
             }

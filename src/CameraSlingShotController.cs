@@ -7,7 +7,7 @@ public class CameraSlingShotController : MonoBehaviour {
 
 	
 	void Start() {
-		_cameraController = GameManager.Instance._camera.GetComponent<CameraController>();
+		_cameraController = GameManager.Instance.MainGameCamera.GetComponent<CameraController>();
 		// The current zoom is stored at start so CameraZoomIn can restore it after the fixed 130
 		// zoom-out.
 		_zoomOutDistance = _cameraController.ZoomDistance;

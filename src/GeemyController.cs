@@ -134,9 +134,9 @@ public class GeemyController : MonoBehaviour {
 		float xTarget 	= _endPoint.position.x;
 		
 		do {
-			// Walks along local left, which after the turn to -90 heads toward decreasing world x
+			// Walks along local forward, which after the turn to -90 heads toward decreasing world x
 			// to the end point.
-			_tr.Translate(Vector3.left * moveSpeed * Time.deltaTime);
+			_tr.Translate(Vector3.forward * moveSpeed * Time.deltaTime);
 			yield return new WaitForFixedUpdate();
 		} while (_tr.position.x > xTarget);
 		

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Example;
 using GameAnalyticsSDK;
@@ -117,7 +117,7 @@ namespace Tests
 
             Run(1f);
             BandageManager bands = Phero.GetComponent<BandageManager>();
-            Assert.Equal(new[] { "Pole1", "Pole2" }, Array.ConvertAll(bands.GetAttachedBandages(), b => b.AttachedTo.name).OrderBy());
+            Assert.Equal(new[] { "Pole1", "Pole2" }, Array.ConvertAll(bands.GetAttachedBandages(), b => b.AttachedTo.name).OrderBy(n => n));
             Assert.Equal(130f, CameraControl.ZoomDistance);
             Assert.Equal(10f, Phero.rigidbody.drag);
             Assert.False(GameObject.Find("PheroStopper").collider.enabled);
@@ -208,7 +208,7 @@ namespace Tests
             StartAndClick();
             Material crystal = UnityEngine.Object.FindObjectOfType<CrystalController>()._crystals[0].sharedMaterial;
             Color crystalColour = crystal.color;
-            bool extraLifeSeen = false, boulderBeforeRound8 = false, smallerRegion = false;
+            bool extraLifeSeen = false, goldAtFullLives = false, boulderBeforeRound8 = false, smallerRegion = false;
             int lastRound = 1, roundChanges = 0;
             while (!smallerRegion && Field<int>("_shotNumber") < 60)
             {
@@ -239,11 +239,17 @@ namespace Tests
                     Run(0.9f);
                     Assert.True(effect.audio.isPlaying);
                 }
+                else if (cage.collider == null && cage._cageParams.type == CageType.GoldCage)
+                {
+                    goldAtFullLives = true;
+                    Assert.Equal(3, Field<int>("_lives"));
+                    Assert.False(cage.transform.FindChild("PheroParticleSystem").GetComponent<ParticleSystem>().isPlaying);
+                }
                 RunUntil(() => Field<int>("_shotNumber") == shot + 1, 6f);
                 Assert.InRange(Field<int>("_lives"), 1, 3);
                 Assert.Equal(Field<int>("_lives") / 3f, Level._imgLives.fillAmount, 3);
             }
-            Assert.True(extraLifeSeen);
+            Assert.True(extraLifeSeen && goldAtFullLives);
             Assert.False(boulderBeforeRound8);
             Assert.True(smallerRegion);
             Assert.Equal(9, roundChanges);
@@ -253,8 +259,26 @@ namespace Tests
         }
     }
 
-    static class Sorting
+    public class BungeeBlastRuleTests : GameTest
     {
-        public static string[] OrderBy(this string[] a) { Array.Sort(a); return a; }
+        [Fact]
+        public void EachCageRegionIsItsPartOfTheSpawnAreaAndHoldsTheCage()
+        {
+            Start("W02C02", 0.1f);
+            LevelController level = UnityEngine.Object.FindObjectOfType<LevelController>();
+            MethodInfo place = typeof(LevelController).GetMethod("SetCageQuadrantAndPosition", BindingFlags.Instance | BindingFlags.NonPublic);
+            // Spawn area centre (30, 0), 20 x 20, inset by half a cage: x 22.5..37.5, y -7.5..7.5.
+            float[][] parts = { null, new[] { 0f, .5f, .5f, 1f }, new[] { .5f, 1f, .5f, 1f }, new[] { 0f, .5f, 0f, .5f }, new[] { .5f, 1f, 0f, .5f },
+                new[] { 0f, 1f, .5f, 1f }, new[] { 0f, 1f, 0f, .5f }, new[] { 0f, .5f, 0f, 1f }, new[] { .5f, 1f, 0f, 1f }, new[] { 0f, 1f, 0f, 1f } };
+            for (int q = 1; q <= 9; q++)
+            {
+                object[] args = { new CageParams(), q };
+                place.Invoke(level, args);
+                CageParams cp = (CageParams)args[0];
+                Assert.Equal(new[] { 22.5f + 15f * parts[q][0], 22.5f + 15f * parts[q][1], -7.5f + 15f * parts[q][2], -7.5f + 15f * parts[q][3] }, new[] { cp.minX, cp.maxX, cp.minY, cp.maxY });
+                Assert.InRange(cp.position.x, cp.minX, cp.maxX);
+                Assert.InRange(cp.position.y, cp.minY, cp.maxY);
+            }
+        }
     }
 }

@@ -76,6 +76,8 @@ namespace Example
             MaduFollow madu = Add<MaduFollow>(Obj("Madu", null, new Vector3(-3f, 23f, -8f)));
             madu._playerTrans = phero.transform;
             madu._avoidanceLayerMask = Mask("Default");
+            Decor.Cave(null);
+            Decor.Level(ui, phero);
         }
 
         private static GameObject Trigger(string name, Transform parent, Vector3 position, Vector3 size)

@@ -20,7 +20,8 @@ namespace Example
             Common.SceneAudio();
             Common.MainCamera(CameraPosition);
             // Bands here are for the boxes only: they stick to nothing else.
-            Common.Player(PheroPosition).GetComponent<BandageManager>()._bandagesStickTo = Mask("PickUpObjects");
+            GameObject phero = Common.Player(PheroPosition);
+            phero.GetComponent<BandageManager>()._bandagesStickTo = Mask("PickUpObjects");
             Common.LevelAreas(CameraPosition);
             UI ui = Common.Canvas(LevelName.CrateEscape, null);
 
@@ -70,6 +71,8 @@ namespace Example
             // Below the ledge: a box pulled past this line can no longer be grabbed.
             BoxCollider noReturn = Solid("NoReturnLine", new Vector3(0f, 3f, 0f), new Vector3(16f, 1f, 4f), "NoReturn");
             noReturn.isTrigger = true;
+            Decor.Cave(null);
+            Decor.Level(ui, phero);
         }
 
         private static BoxCollider Solid(string name, Vector3 position, Vector3 size, string tag)

@@ -39,6 +39,14 @@ namespace Example
             return t;
         }
 
+        /// <summary>Every level: a gradient on the UI background, a touch target on the canvas, the cut effect drawn in front.</summary>
+        public static void Level(UI ui, GameObject phero)
+        {
+            Gradient(ui._uiBackground, Color.white, Color.gray);
+            TouchTarget("TouchArea", ui.transform);
+            FrontParticles(phero.GetComponent<BandageCutter>()._cutEffectPrefab.GetComponent<ParticleSystem>());
+        }
+
         /// <summary>Draws an effect (e.g. the cut or touch effect prefab) on the UIFrontRender sorting layer.</summary>
         public static void FrontParticles(ParticleSystem effect)
         {

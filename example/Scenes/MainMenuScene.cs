@@ -54,6 +54,8 @@ namespace Example
             menuCamera.maduSpeed = 1f;
             menuCamera.maduOffset = new Vector3(5f, -3f, 20f);
             ui._cameraController = menuCamera;
+            for (int i = 0; i < doors.Length; i++) Decor.Torch("Torch" + i, doors[i].transform, new Vector3(6f, 4f, 0f), Color.yellow);
+            Decor.Rope(null, new Vector3(0f, 24f, 0f), phero.transform);
         }
 
         /// <summary>A door (tag MenuDoor): collider covering the screen centre seen from its camera spot, animator, swirl, open sound.</summary>

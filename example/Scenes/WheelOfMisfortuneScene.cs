@@ -19,7 +19,7 @@ namespace Example
             Camera camera = Common.MainCamera(CameraPosition);
             camera.orthographic = true;
             camera.orthographicSize = 34f;
-            Common.Player(new Vector3(0f, -30f, 0f));
+            GameObject phero = Common.Player(new Vector3(0f, -30f, 0f));
             Common.LevelAreas(CameraPosition);
             UI ui = Common.Canvas(LevelName.WheelOfMisfortune, null);
 
@@ -87,6 +87,8 @@ namespace Example
             Common.Pole("Pole1", new Vector3(-8f, -24f, 0f));
             Common.Pole("Pole2", new Vector3(8f, -24f, 0f));
             Arena();
+            Decor.Temple(null, Color.red);
+            Decor.Level(ui, phero);
         }
 
         /// <summary>A wheel at the origin with four spikes (N, E, S, W) at the given radius.</summary>

@@ -30,11 +30,22 @@ namespace Example
             return Add<ParticleSystem>(go);
         }
 
+        /// <summary>A particle effect prefab that plays once for half a second.</summary>
+        public static ParticleSystem OneShot(string name)
+        {
+            ParticleSystem effect = Effect(name);
+            effect.loop = false;
+            effect.duration = 0.5f;
+            return effect;
+        }
+
         /// <summary>A child with an AudioSource (placeholder clip) and a sound effect manager of type T.</summary>
         public static T Sound<T>(string name, Transform parent) where T : SoundEffectsManager
         {
             GameObject go = Obj(name, parent);
-            Add<AudioSource>(go).clip = Clip(name);
+            AudioSource source = Add<AudioSource>(go);
+            source.clip = Clip(name);
+            source.playOnAwake = false;
             T sfx = Add<T>(go);
             if (sfx is SoundEffectPlayRandom random) random._soundEffects = new List<AudioClip> { Clip(name + "1"), Clip(name + "2") };
             return sfx;
@@ -44,7 +55,7 @@ namespace Example
         {
             GameObject bandage = Prefab(Obj("Bandage"));
             Add<LineRenderer>(bandage);
-            Set(Add<Bandage>(bandage), "_bandageTouchEffect", Effect("TouchEffect"));
+            Set(Add<Bandage>(bandage), "_bandageTouchEffect", OneShot("TouchEffect"));
             GameObject end = Obj("EndPoint", bandage.transform, Vector3.zero, null, "Bandages");
             Add<Rigidbody>(end).useGravity = false;
             Add<SphereCollider>(end).radius = 0.3f;
@@ -52,6 +63,7 @@ namespace Example
             HitObject hit = Add<HitObject>(end);
             hit._destroyOnHit = false;
             hit._hitOnCollider = true;
+            hit._onHitEffect = OneShot("BandageHitEffect").gameObject;
             Engine.MakePrefab(bandage);
             return bandage;
         }
@@ -64,7 +76,7 @@ namespace Example
             Add<SphereCollider>(phero).radius = Constants.PHERO_COLLIDER_RADIUS;
             SphereCollider touch = Add<SphereCollider>(phero);
             touch.isTrigger = true;
-            touch.radius = 2.5f;
+            touch.radius = 3f;
             Add<PanGesture>(phero);
             Obj("BandagePoint", phero.transform, new Vector3(0f, 0.5f, 0f));
             Add<MeshRenderer>(Obj("Body", phero.transform));
@@ -80,7 +92,7 @@ namespace Example
             PlayerHitPoints hitPoints = Add<PlayerHitPoints>(phero);
             hitPoints._startingHitPoints = 1;
             hitPoints._killSound = Sound<SoundEffectPlayRandom>("KillSFX", phero.transform);
-            hitPoints._playerDeathEffectPrefab = Effect("PlayerDeath");
+            hitPoints._playerDeathEffectPrefab = OneShot("PlayerDeath");
 
             SlingshotHandler sling = Add<SlingshotHandler>(phero);
             sling._slingStartSound = Sound<SoundEffectPlayRandom>("SlingStartSFX", phero.transform);
@@ -92,13 +104,22 @@ namespace Example
             sling._showPreviewTrajectory = true;
 
             BandageCutter cutter = Add<BandageCutter>(phero);
-            cutter._cutEffectPrefab = Effect("CutEffect").gameObject;
+            ParticleSystem cut = Effect("CutEffect");
+            cut.playOnAwake = false;
+            cutter._cutEffectPrefab = cut.gameObject;
             cutter._unitInFrontOfPhero = 2f;
 
             Add<ShowPlayer>(phero);
             Add<Animator>(phero);
             Add<PlayerAnimationManager>(phero);
             Add<ActionManager>(phero);
+
+            // Impact sounds: the loud list above 20 units/s.
+            AudioSource bump = Add<AudioSource>(phero);
+            bump.clip = Clip("Bump");
+            bump.playOnAwake = false;
+            Add<SoundEffectPlayRandomOnCollide>(phero)._soundEffects = new List<AudioClip> { Clip("Bump1"), Clip("Bump2") };
+            Add<PlayerVelocitySoundSwitch>(phero)._velocityGreaterClips = new List<AudioClip> { Clip("LoudBump1"), Clip("LoudBump2") };
             return phero;
         }
 

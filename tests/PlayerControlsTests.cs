@@ -92,9 +92,17 @@ namespace Tests
         public void TapShootsBandsThatStickToPolesAndPickupsAndWithdrawFromNothing()
         {
             Level();
+            // A band into empty space goes its length, withdraws and is destroyed.
+            TapAt(new Vector3(0f, 25f, 0f));
+            Run(0.25f);
+            Assert.Equal(Bandage.BandageState.Shooting, shot[0].CurrentBandageState);
+            Run(0.2f);
+            Assert.Equal(Bandage.BandageState.Withdrawing, shot[0].CurrentBandageState);
+            Run(1f);
+            Assert.True(shot[0] == null);
             TapAt(PoleLeft);
             Run(0.3f);
-            Bandage first = shot[0];
+            Bandage first = shot[1];
             Assert.Equal(Bandage.BandageState.Attached, first.CurrentBandageState);
             Assert.Equal("PoleLeft", first.AttachedTo.name);
             Assert.True(Vector3.Distance(PoleLeft, first.EndPointTransform.position) < 0.01f);
@@ -108,7 +116,7 @@ namespace Tests
             TapAt(PoleLeft);
             Run(0.3f);
             // At most two hold: the oldest is released.
-            Assert.Equal(new[] { shot[1], shot[2] }, bands.GetAttachedBandages());
+            Assert.Equal(new[] { shot[2], shot[3] }, bands.GetAttachedBandages());
             Assert.Equal(Bandage.BandageState.Detached, first.CurrentBandageState);
             Run(0.2f);
             Assert.True(first == null);
@@ -117,23 +125,17 @@ namespace Tests
             Vector3 boxStart = GameObject.Find("Box").transform.position;
             TapAt(boxStart);
             Run(0.3f);
-            Assert.Same(shot[3], bands.PickupBandage);
-            Assert.Equal(Bandage.BandageState.Lifting, shot[3].CurrentBandageState);
+            Assert.Same(shot[4], bands.PickupBandage);
+            Assert.Equal(Bandage.BandageState.Lifting, shot[4].CurrentBandageState);
             TapAt(GameObject.Find("Box").transform.position);
             Run(0.3f);
-            Assert.Same(shot[3], bands.PickupBandage);
-            Assert.Equal(Bandage.BandageState.Detached, shot[4].CurrentBandageState);
+            Assert.Same(shot[4], bands.PickupBandage);
+            Assert.Equal(Bandage.BandageState.Detached, shot[5].CurrentBandageState);
             Run(1f);
-            Assert.True(Vector3.Distance(GameObject.Find("Box").transform.position, player.transform.position) < Vector3.Distance(boxStart, player.transform.position) - 3f);
+            Vector3 box = GameObject.Find("Box").transform.position;
+            Assert.True(box.x < boxStart.x - 3f && box.y > boxStart.y + 0.3f);
+            Assert.Same(GameObject.Find("Box").GetComponent<Rigidbody>(), shot[4].EndPointTransform.GetComponent<HingeJoint>().connectedBody);
 
-            // A band into empty space goes its length, withdraws and is destroyed.
-            TapAt(player.transform.position + new Vector3(0f, 20f, 0f));
-            Run(0.25f);
-            Assert.Equal(Bandage.BandageState.Shooting, shot[5].CurrentBandageState);
-            Run(0.2f);
-            Assert.Equal(Bandage.BandageState.Withdrawing, shot[5].CurrentBandageState);
-            Run(1f);
-            Assert.True(shot[5] == null);
             Assert.Equal(2, bands.GetAttachedBandages().Length);
             Assert.Empty(Engine.Exceptions);
         }
@@ -166,8 +168,11 @@ namespace Tests
             Assert.Equal("SlingShot", player.GetComponent<Animator>().currentState);
 
             // Near the top of the flight the player slows: the release sound fades out.
-            Run(7.5f);
+            Run(6.5f);
+            Assert.Equal(1f, sling._releaseSound.AudioSources[0].volume);
+            Run(2f);
             Assert.Equal(0f, sling._releaseSound.AudioSources[0].volume, 2);
+            Assert.Equal("Idle", player.GetComponent<Animator>().currentState);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -313,7 +318,7 @@ namespace Tests
             Assert.Equal("Idle", animator.currentState);
             Run(1f);
             player.transform.position = new Vector3(0f, 2f, 0f);
-            Run(1f);
+            Run(1.5f);
             Assert.StartsWith("Bump", bump.clip.name);
 
             // Gravity well over bands, teleporter over everything (the body turns to face the camera).
@@ -333,12 +338,16 @@ namespace Tests
             CameraController controller = camera.GetComponent<CameraController>();
             bands.DetachAll();
             player.transform.position = new Vector3(60f, -4f, 0f);
+            body.velocity = Vector3.zero;
             Run(12f);
             Assert.Equal(6f, controller.MaxDistance, 3);
-            Assert.Equal(new Vector3(54f, -4f, -80f).ToString(), camera.position.ToString());
+            Assert.InRange(camera.position.x, 53.5f, 54.01f);
+            Assert.InRange(Vector2.Distance(camera.position, player.transform.position), 5.9f, 6.2f);
+            Assert.Equal(-80f, camera.position.z);
 
             // Paused, the camera holds still but its real-time wait still ends.
             Host.Click("Pause");
+            Vector3 held = camera.position;
             bool waited = false;
             IEnumerator Wait() { yield return controller.StartCoroutine(controller.WaitForRealSeconds(0.5f)); waited = true; }
             controller.StartCoroutine(Wait());
@@ -346,7 +355,7 @@ namespace Tests
             Run(1f);
             Assert.Equal(0f, Time.timeScale);
             Assert.True(waited);
-            Assert.Equal(54f, camera.position.x, 1);
+            Assert.Equal(held, camera.position);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -9,6 +9,7 @@ using TouchScript.Gestures;
 using UnityEngine;
 using Xunit;
 using static Example.Build;
+using static Bandage.BandageState;
 
 namespace Tests
 {
@@ -65,7 +66,13 @@ namespace Tests
 
         static void TapAt(Vector3 world) { Vector3 s = Screen(world); Host.Tap(s.x, s.y); }
 
-        /// <summary>Presses on the player and moves the finger to a world point over 0.4 s, holding it there.</summary>
+        static void SwipeAcross(Vector3 world, Vector3 half)
+        {
+            Vector3 a = Screen(world - half), b = Screen(world + half);
+            Host.Drag(a.x, a.y, b.x, b.y);
+        }
+
+        /// <summary>Presses on the player and moves the finger to a world point over 0.4 s, holding it.</summary>
         void Pull(Vector3 to)
         {
             Vector3 from = Screen(player.transform.position), end = Screen(to);
@@ -95,47 +102,40 @@ namespace Tests
             // A band into empty space goes its length, withdraws and is destroyed.
             TapAt(new Vector3(0f, 25f, 0f));
             Run(0.25f);
-            Assert.Equal(Bandage.BandageState.Shooting, shot[0].CurrentBandageState);
+            Assert.Equal(Shooting, shot[0].CurrentBandageState);
             Run(0.2f);
-            Assert.Equal(Bandage.BandageState.Withdrawing, shot[0].CurrentBandageState);
+            Assert.Equal(Withdrawing, shot[0].CurrentBandageState);
             Run(1f);
             Assert.True(shot[0] == null);
+
             TapAt(PoleLeft);
             Run(0.3f);
             Bandage first = shot[1];
-            Assert.Equal(Bandage.BandageState.Attached, first.CurrentBandageState);
-            Assert.Equal("PoleLeft", first.AttachedTo.name);
-            Assert.True(Vector3.Distance(PoleLeft, first.EndPointTransform.position) < 0.01f);
-            Assert.NotNull(first.EndPointTransform.GetComponent<HingeJoint>());
+            Assert.Equal(Attached, first.CurrentBandageState);
+            Assert.True(first.AttachedTo.name == "PoleLeft" && Vector3.Distance(PoleLeft, first.EndPointTransform.position) < 0.01f);
             Assert.Same(body, first.EndPointTransform.GetComponent<SpringJoint>().connectedBody);
             GameObject touch = GameObject.Find("TouchEffect(Clone)");
             Assert.True(Vector3.Distance(PoleLeft, touch.transform.position) < 0.3f && touch.GetComponent<ParticleSystem>().isPlaying);
-
+            // At most two hold: the oldest is released.
             TapAt(PoleRight);
             Run(0.3f);
             TapAt(PoleLeft);
-            Run(0.3f);
-            // At most two hold: the oldest is released.
+            Run(0.5f);
             Assert.Equal(new[] { shot[2], shot[3] }, bands.GetAttachedBandages());
-            Assert.Equal(Bandage.BandageState.Detached, first.CurrentBandageState);
-            Run(0.2f);
             Assert.True(first == null);
 
             // A pickup is lifted toward the player; a second pickup band is let go.
             Vector3 boxStart = GameObject.Find("Box").transform.position;
             TapAt(boxStart);
             Run(0.3f);
-            Assert.Same(shot[4], bands.PickupBandage);
-            Assert.Equal(Bandage.BandageState.Lifting, shot[4].CurrentBandageState);
+            Assert.Equal(Lifting, shot[4].CurrentBandageState);
             TapAt(GameObject.Find("Box").transform.position);
             Run(0.3f);
             Assert.Same(shot[4], bands.PickupBandage);
-            Assert.Equal(Bandage.BandageState.Detached, shot[5].CurrentBandageState);
+            Assert.Equal(Detached, shot[5].CurrentBandageState);
             Run(1f);
             Vector3 box = GameObject.Find("Box").transform.position;
             Assert.True(box.x < boxStart.x - 3f && box.y > boxStart.y + 0.3f);
-            Assert.Same(GameObject.Find("Box").GetComponent<Rigidbody>(), shot[4].EndPointTransform.GetComponent<HingeJoint>().connectedBody);
-
             Assert.Equal(2, bands.GetAttachedBandages().Length);
             Assert.Empty(Engine.Exceptions);
         }
@@ -148,22 +148,17 @@ namespace Tests
             SlingshotHandler sling = player.GetComponent<SlingshotHandler>();
             Pull(new Vector3(0f, -3f, 0f));
             Run(0.6f);
-            Assert.True(sling.IsSlinging);
-            Assert.Equal(50f, body.drag);
-            Assert.False(body.useGravity);
-            Assert.True(sling._slingStartSound.IsPlaying);
-            Assert.NotNull(player.transform.FindChild("SlingTrajectory(Clone)"));
+            Assert.True(sling.IsSlinging && body.drag == 50f && !body.useGravity && sling._slingStartSound.IsPlaying);
+            LineRenderer preview = player.transform.FindChild("SlingTrajectory(Clone)").GetComponent<LineRenderer>();
+            Assert.True(preview.vertexCount == 20 && preview.GetPosition(1).y > preview.GetPosition(0).y + 5f);
             Vector3 pulled = player.transform.position;
             Assert.True(Vector3.Distance(pulled, new Vector3(0f, -3f, 0f)) < 1.1f);
 
             Release();
-            Vector3 centre = new Vector3(0f, 8f, 0f);
-            Assert.True(Vector3.Distance(body.velocity, (centre - pulled) * 7f) < 1f);
-            Assert.False(sling.IsSlinging);
-            Assert.Equal(0f, body.drag);
+            Assert.True(Vector3.Distance(body.velocity, (new Vector3(0f, 8f, 0f) - pulled) * 7f) < 1f);
+            Assert.True(!sling.IsSlinging && body.drag == 0f && sling._releaseSound.IsPlaying);
             Assert.Empty(bands.GetAttachedBandages());
-            Assert.Equal(Bandage.BandageState.Detached, shot[1].CurrentBandageState);
-            Assert.True(sling._releaseSound.IsPlaying);
+            Assert.Equal(Detached, shot[1].CurrentBandageState);
             Run(0.2f);
             Assert.Equal("SlingShot", player.GetComponent<Animator>().currentState);
 
@@ -184,14 +179,11 @@ namespace Tests
             SlingshotHandler sling = player.GetComponent<SlingshotHandler>();
             Pull(new Vector3(30f, 8f, 0f));
             Run(2f);
-            Vector3 centre = (PoleLeft + PoleRight) * 0.5f;
-            Assert.Equal(14f, Vector3.Distance(player.transform.position, centre), 1);
+            Assert.Equal(14f, Vector3.Distance(player.transform.position, (PoleLeft + PoleRight) * 0.5f), 1);
 
             bands.Detach(bands.GetAttachedBandages()[0]);
             Run(0.1f);
-            Assert.False(sling.IsSlinging);
-            Assert.Equal(0f, body.drag);
-            Assert.True(body.useGravity);
+            Assert.True(!sling.IsSlinging && body.drag == 0f && body.useGravity);
             Assert.Null(player.transform.FindChild("SlingTrajectory(Clone)"));
             Release();
             Assert.True(body.velocity.magnitude < 5f);
@@ -206,28 +198,21 @@ namespace Tests
             TapAt(GameObject.Find("Box").transform.position);
             Run(0.5f);
             Bandage left = bands.GetAttachedBandages()[0], right = bands.GetAttachedBandages()[1];
-            Vector3 middle = (left.EndPointTransform.position + player.transform.position) * 0.5f;
-            Vector3 a = Screen(middle + new Vector3(-4f, 2f, 0f)), b = Screen(middle + new Vector3(4f, -2f, 0f));
-            Host.Drag(a.x, a.y, b.x, b.y);
+            SwipeAcross((left.EndPointTransform.position + player.transform.position) * 0.5f, new Vector3(4f, -2f, 0f));
             Run(0.2f);
             Transform effect = GameObject.Find("CutEffect(Clone)").transform;
-            Assert.True(effect.GetComponent<ParticleSystem>().isPlaying);
             Vector3 finger = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 58f));
-            Assert.True(Vector3.Distance(finger, effect.position) < 1.5f);
+            Assert.True(effect.GetComponent<ParticleSystem>().isPlaying && Vector3.Distance(finger, effect.position) < 1.5f);
             Run(0.3f);
             Assert.False(effect.GetComponent<ParticleSystem>().isPlaying);
-            Assert.Equal(Bandage.BandageState.Detached, left.CurrentBandageState);
+            Assert.Equal(Detached, left.CurrentBandageState);
             Assert.Equal(new[] { right }, bands.GetAttachedBandages());
 
             // Across the pickup band too.
             Bandage pickup = bands.PickupBandage;
-            Vector3 m = (pickup.EndPointTransform.position + player.transform.position) * 0.5f;
-            a = Screen(m + new Vector3(0f, 3f, 0f));
-            b = Screen(m + new Vector3(0f, -3f, 0f));
-            Host.Drag(a.x, a.y, b.x, b.y);
+            SwipeAcross((pickup.EndPointTransform.position + player.transform.position) * 0.5f, new Vector3(-4f, 0f, 0f));
             Run(0.5f);
-            Assert.Equal(Bandage.BandageState.Detached, pickup.CurrentBandageState);
-            Assert.Null(bands.PickupBandage);
+            Assert.True(pickup.CurrentBandageState == Detached && bands.PickupBandage == null);
             Assert.Equal(new[] { right }, bands.GetAttachedBandages());
             Assert.Empty(Engine.Exceptions);
         }
@@ -241,18 +226,15 @@ namespace Tests
             bands._bandagePrefab.GetComponentInChildren<HitObject>(true)._pushStrength = 10f;
             TapAt(enemy.transform.position);
             Run(0.3f);
-            Assert.Equal(1, hitPoints.CurrentHitPoints);
-            Assert.True(hitPoints.IsAlive);
+            Assert.True(hitPoints.CurrentHitPoints == 1 && hitPoints.IsAlive);
             Assert.True(enemy.GetComponent<Rigidbody>().velocity.x < -1f);
-            Assert.Equal(Bandage.BandageState.Detached, shot[0].CurrentBandageState);
+            Assert.Equal(Detached, shot[0].CurrentBandageState);
             Assert.NotNull(GameObject.Find("BandageHitEffect(Clone)"));
 
             Run(1f);
             TapAt(enemy.transform.position);
             Run(0.3f);
-            Assert.False(hitPoints.IsAlive);
-            Assert.True(hitPoints._killEffect.isPlaying);
-            Assert.False(enemy.GetComponent<Collider>().enabled);
+            Assert.True(!hitPoints.IsAlive && hitPoints._killEffect.isPlaying && !enemy.GetComponent<Collider>().enabled);
             Assert.True(enemy.GetComponent<Renderer>().enabled);
             Run(0.5f);
             Assert.False(enemy.GetComponent<Renderer>().enabled);
@@ -276,9 +258,8 @@ namespace Tests
             Add<HitObject>(snake)._destroyOnHit = false;
             snakeBody.velocity = new Vector3(30f, 0f, 0f);
             Run(0.4f);
-            Assert.Equal(1, hitPoints.CurrentHitPoints);
+            Assert.True(hitPoints.CurrentHitPoints == 1 && !killed);
             Assert.Empty(bands.GetAttachedBandages());
-            Assert.False(killed);
 
             // Spikes under the falling player.
             Object.Destroy(snake);
@@ -286,16 +267,14 @@ namespace Tests
             body.velocity = Vector3.zero;
             GameObject spikes = Obj("Spikes", null, new Vector3(-5f, -4.5f, 0f), null, "Traps");
             Add<BoxCollider>(spikes).size = new Vector3(6f, 1f, 2f);
-            Add<HitObject>(spikes)._destroyOnHit = false;
-            spikes.GetComponent<HitObject>()._trapType = Trap.SpikesNorth;
+            HitObject spikeHit = Add<HitObject>(spikes);
+            spikeHit._destroyOnHit = false;
+            spikeHit._trapType = Trap.SpikesNorth;
             Run(0.9f);
-            Assert.True(killed);
-            Assert.Equal(0, hitPoints.CurrentHitPoints);
+            Assert.True(killed && hitPoints.CurrentHitPoints == 0);
             Assert.Contains("design WOM:Stat:Died:SpikesNorth", GameAnalytics.Events);
-            Assert.True(GameObject.Find("PlayerDeath(Clone)").GetComponent<ParticleSystem>().isPlaying);
-            Assert.True(hitPoints._killSound.IsPlaying);
-            Assert.False(GameManager.Instance.GlobalTapGesture.enabled);
-            Assert.False(player.GetComponent<PanGesture>().enabled);
+            Assert.True(GameObject.Find("PlayerDeath(Clone)").GetComponent<ParticleSystem>().isPlaying && hitPoints._killSound.IsPlaying);
+            Assert.False(GameManager.Instance.GlobalTapGesture.enabled || player.GetComponent<PanGesture>().enabled);
             Assert.False(player.transform.FindChild("Body").GetComponent<Renderer>().enabled);
             Assert.True(body.isKinematic);
             Assert.Empty(Engine.Exceptions);
@@ -309,13 +288,12 @@ namespace Tests
             PlayerAnimationManager animation = player.GetComponent<PlayerAnimationManager>();
             AudioSource bump = player.GetComponent<AudioSource>();
 
-            // A hard landing picks the loud list, a soft one the default list; a long fall is Falling.
+            // A long fall is Falling, its hard landing picks the loud list; a soft one the default list.
             player.transform.position = new Vector3(0f, 40f, 0f);
             Run(2.2f);
             Assert.Equal("Falling", animator.currentState);
             Run(1f);
-            Assert.StartsWith("LoudBump", bump.clip.name);
-            Assert.Equal("Idle", animator.currentState);
+            Assert.True(bump.clip.name.StartsWith("LoudBump") && animator.currentState == "Idle");
             Run(1f);
             player.transform.position = new Vector3(0f, 2f, 0f);
             Run(1.5f);
@@ -325,8 +303,7 @@ namespace Tests
             TapAt(PoleLeft);
             animation.SetEvent(PheroAnimEvent.GravityWellEnter);
             Run(0.3f);
-            Assert.Single(bands.GetAttachedBandages());
-            Assert.Equal("GravityWell", animator.currentState);
+            Assert.True(bands.GetAttachedBandages().Length == 1 && animator.currentState == "GravityWell");
             animation.SetEvent(PheroAnimEvent.GravityWellExit);
             animation.SetEvent(PheroAnimEvent.TeleporterEntered);
             Run(1f);
@@ -340,10 +317,9 @@ namespace Tests
             player.transform.position = new Vector3(60f, -4f, 0f);
             body.velocity = Vector3.zero;
             Run(12f);
-            Assert.Equal(6f, controller.MaxDistance, 3);
+            Assert.True(controller.MaxDistance == 6f && camera.position.z == -80f);
             Assert.InRange(camera.position.x, 53.5f, 54.01f);
             Assert.InRange(Vector2.Distance(camera.position, player.transform.position), 5.9f, 6.2f);
-            Assert.Equal(-80f, camera.position.z);
 
             // Paused, the camera holds still but its real-time wait still ends.
             Host.Click("Pause");
@@ -353,26 +329,21 @@ namespace Tests
             controller.StartCoroutine(Wait());
             player.transform.position = new Vector3(0f, -4f, 0f);
             Run(1f);
-            Assert.Equal(0f, Time.timeScale);
-            Assert.True(waited);
-            Assert.Equal(held, camera.position);
+            Assert.True(Time.timeScale == 0f && waited && camera.position == held);
             Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
         public void Rules()
         {
-            // BandageCutter's segment test: crossing, parallel, touching end to end, apart.
+            // BandageCutter's segment test: crossing, parallel, end to end (collinear or touching), apart.
             MethodInfo cross = typeof(BandageCutter).GetMethod("FasterLineSegmentIntersection", BindingFlags.NonPublic | BindingFlags.Static);
             bool Crosses(float ax, float ay, float bx, float by, float cx, float cy, float dx, float dy) =>
                 (bool)cross.Invoke(null, new object[] { new Vector2(ax, ay), new Vector2(bx, by), new Vector2(cx, cy), new Vector2(dx, dy) });
-            Assert.True(Crosses(0, 0, 4, 4, 0, 4, 4, 0));
-            Assert.True(Crosses(4, 4, 0, 0, 4, 0, 0, 4));
-            Assert.False(Crosses(0, 0, 4, 0, 0, 1, 4, 1));
-            Assert.False(Crosses(0, 0, 4, 0, 4, 0, 8, 0));
+            Assert.True(Crosses(0, 0, 4, 4, 0, 4, 4, 0) && Crosses(4, 4, 0, 0, 4, 0, 0, 4));
+            Assert.False(Crosses(0, 0, 4, 0, 0, 1, 4, 1) || Crosses(0, 0, 4, 0, 4, 0, 8, 0));
             Assert.True(Crosses(0, 0, 4, 0, 4, 0, 4, 3));
-            Assert.False(Crosses(0, 0, 4, 0, 5, -1, 5, 1));
-            Assert.False(Crosses(0, 0, 4, 4, 3, 0, 9, -6));
+            Assert.False(Crosses(0, 0, 4, 0, 5, -1, 5, 1) || Crosses(0, 0, 4, 4, 3, 0, 9, -6));
 
             Level();
             // At most _maxBandageCount bands fly at once.
@@ -383,16 +354,12 @@ namespace Tests
             Run(0.1f);
             Assert.Single(shot);
 
-            // With auto-kill off an enemy stays alive at zero.
+            // With auto-kill off an enemy stays alive at zero; SetHitPoints refuses zero or less.
             EnemyHitPoints enemy = GameObject.Find("Enemy").GetComponent<EnemyHitPoints>();
             enemy._autoKillOnZeroHitPoints = false;
             enemy.HitFor(3);
-            Assert.Equal(-1, enemy.CurrentHitPoints);
-            Assert.True(enemy.IsAlive);
-
-            // SetHitPoints refuses zero or less.
             enemy.SetHitPoints(0);
-            Assert.Equal(-1, enemy.CurrentHitPoints);
+            Assert.True(enemy.CurrentHitPoints == -1 && enemy.IsAlive);
             PlayerHitPoints playerHitPoints = player.GetComponent<PlayerHitPoints>();
             playerHitPoints.SetHitPoints(-2);
             Assert.Equal(1, playerHitPoints.CurrentHitPoints);

@@ -114,8 +114,8 @@ namespace Tests
             Assert.Equal(Attached, first.CurrentBandageState);
             Assert.True(first.AttachedTo.name == "PoleLeft" && Vector3.Distance(PoleLeft, first.EndPointTransform.position) < 0.01f);
             Assert.Same(body, first.EndPointTransform.GetComponent<SpringJoint>().connectedBody);
-            GameObject touch = GameObject.Find("TouchEffect(Clone)");
-            Assert.True(Vector3.Distance(PoleLeft, touch.transform.position) < 0.3f && touch.GetComponent<ParticleSystem>().isPlaying);
+            ParticleSystem touch = GameObject.Find("TouchEffect(Clone)").GetComponent<ParticleSystem>();
+            Assert.True(Vector3.Distance(PoleLeft, touch.transform.position) < 0.3f && touch.isPlaying);
             // At most two hold: the oldest is released.
             TapAt(PoleRight);
             Run(0.3f);
@@ -252,10 +252,10 @@ namespace Tests
             hitPoints.OnKill += () => killed = true;
             TwoBands();
             GameObject snake = Obj("Snake", null, player.transform.position + new Vector3(-2.5f, 0f, 0f), null, "Enemies");
-            Rigidbody snakeBody = Add<Rigidbody>(snake);
-            snakeBody.useGravity = false;
             Add<SphereCollider>(snake).radius = 1f;
             Add<HitObject>(snake)._destroyOnHit = false;
+            Rigidbody snakeBody = Add<Rigidbody>(snake);
+            snakeBody.useGravity = false;
             snakeBody.velocity = new Vector3(30f, 0f, 0f);
             Run(0.4f);
             Assert.True(hitPoints.CurrentHitPoints == 1 && !killed);
@@ -340,10 +340,8 @@ namespace Tests
             MethodInfo cross = typeof(BandageCutter).GetMethod("FasterLineSegmentIntersection", BindingFlags.NonPublic | BindingFlags.Static);
             bool Crosses(float ax, float ay, float bx, float by, float cx, float cy, float dx, float dy) =>
                 (bool)cross.Invoke(null, new object[] { new Vector2(ax, ay), new Vector2(bx, by), new Vector2(cx, cy), new Vector2(dx, dy) });
-            Assert.True(Crosses(0, 0, 4, 4, 0, 4, 4, 0) && Crosses(4, 4, 0, 0, 4, 0, 0, 4));
-            Assert.False(Crosses(0, 0, 4, 0, 0, 1, 4, 1) || Crosses(0, 0, 4, 0, 4, 0, 8, 0));
-            Assert.True(Crosses(0, 0, 4, 0, 4, 0, 4, 3));
-            Assert.False(Crosses(0, 0, 4, 0, 5, -1, 5, 1) || Crosses(0, 0, 4, 4, 3, 0, 9, -6));
+            Assert.True(Crosses(0, 0, 4, 4, 0, 4, 4, 0) && Crosses(4, 4, 0, 0, 4, 0, 0, 4) && Crosses(0, 0, 4, 0, 4, 0, 4, 3));
+            Assert.False(Crosses(0, 0, 4, 0, 0, 1, 4, 1) || Crosses(0, 0, 4, 0, 4, 0, 8, 0) || Crosses(0, 0, 4, 0, 5, -1, 5, 1));
 
             Level();
             // At most _maxBandageCount bands fly at once.

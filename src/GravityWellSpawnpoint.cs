@@ -66,7 +66,7 @@ public class GravityWellSpawnPoint : Spawnpoint {
 			// A Geemy1 request resolves to whichever variant the pooled instance enabled, so
 			// scoring uses the shown type.
 			if (creature.creatureType == CreatureType.Geemy1) {
-				creature.creatureType = instance.GetComponent<Hagareemite>().GetEnabledGeemy();
+				instance._creatureType = instance.GetComponent<Hagareemite>().GetEnabledGeemy();
 			}
 			_spawnEffect.startColor = creature.FXColors._spawn;
 			_spawnEffect.Play();

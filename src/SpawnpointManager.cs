@@ -71,7 +71,7 @@ public class SpawnpointManager : MonoBehaviour {
 				_currentGeemiesInARow++;
 				// After _maxGeemiesInARow friendly picks in a row, the next one is forced to a
 				// Snake and the count resets.
-				if(_maxGeemiesInARow <= _currentGeemiesInARow) {
+				if(_maxGeemiesInARow < _currentGeemiesInARow) {
 					nextCreature = CreatureType.Snake;
 					_currentGeemiesInARow = 0;
 				}

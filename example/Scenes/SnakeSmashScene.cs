@@ -32,6 +32,7 @@ namespace Example
             level.redColor = new Color(0.9f, 0.1f, 0.1f);
             level._timeRemaining = 15;
             level._tick = Common.Audio("TickSFX", level.transform);
+            level._tick.playOnAwake = false;
 
             // Arena: floor, ceiling and walls (Default, what the slingshot's pull stops at).
             Wall("Floor", new Vector3(0f, -22f, 0f), new Vector3(84f, 2f, 4f));
@@ -78,6 +79,13 @@ namespace Example
             Add<BoxCollider>(Obj(name, null, position)).size = size;
         }
 
+        private static void Sfx(GameObject go, string clip)
+        {
+            AudioSource source = Add<AudioSource>(go);
+            source.clip = Clip(clip);
+            source.playOnAwake = false;
+        }
+
         private static CreatureFXColors Colors(Color spawn, Color text)
         {
             return new CreatureFXColors { _spawn = spawn, _burst = spawn, _ghost = Color.white, _text = text };
@@ -90,8 +98,8 @@ namespace Example
             GameObject go = Obj(name, parent, position);
             Add<Rigidbody>(go).isKinematic = true;
             Add<ParticleSystem>(go);
-            Add<AudioSource>(go);
-            Add<AudioSource>(go).clip = Clip("CreatureDeath");
+            Sfx(go, "CreatureDeath");
+            Sfx(go, "EnemyDeath");
             ObeliskSpawnPoint point = Add<ObeliskSpawnPoint>(go);
             point._cooldown = 1f;
             point._deathEffects = new[] { Add<ParticleSystem>(Obj("Burst", go.transform)), Add<ParticleSystem>(Obj("Ghost", go.transform)) };
@@ -142,8 +150,8 @@ namespace Example
         private static GameObject CreatureFX()
         {
             GameObject go = Obj("WellCreatureFX");
-            Add<AudioSource>(go);
-            Add<AudioSource>(go).clip = Clip("CreatureDeath");
+            Sfx(go, "CreatureDeath");
+            Sfx(go, "EnemyDeath");
             Add<GravityWellCreatureFX>(go);
             Add<ParticleSystem>(Obj("Burst", go.transform));
             Add<ParticleSystem>(Obj("Ghost", go.transform));

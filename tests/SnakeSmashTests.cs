@@ -43,12 +43,13 @@ namespace Tests
         /// <summary>Bands on both poles, then a pull left and up: the shot flies into the right-hand well.</summary>
         private static void FlingIntoRightWell()
         {
+            Run(1f);
             TapObject("Pole1");
             Run(0.5f);
             TapObject("Pole2");
             Run(1f);
             DragPhero(-150f, 30f);
-            Run(1.5f);
+            Run(2.5f);
         }
 
         private static IEnumerable<GameObject> Creatures()
@@ -78,6 +79,63 @@ namespace Tests
             Assert.True(flash.r > 0.9f && flash.g < 0.7f && flash.b < 0.7f, "countdown flashes red: " + flash);
             Run(3f);
             Assert.True(GameObject.Find("GameOver") != null, "game over at 00:00");
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        private static bool Shown(ObeliskSpawnPoint o) { return o._snake.activeSelf || o._scorpion.activeSelf || o._geemy.activeSelf; }
+
+        [Fact]
+        public void CreaturesShowAtObelisksAndRiseInWellsThatPullThePlayerToo()
+        {
+            StartLevel();
+            FlingIntoRightWell();
+            Rigidbody phero = GameObject.Find("Phero").rigidbody;
+            Assert.InRange(phero.position.x, 31f, 39f);
+            Assert.True(phero.position.y > 25f, "pulled up the well: " + phero.position);
+            Assert.False(phero.useGravity);
+
+            GravityWellCreature rising = null;
+            Until(() => (rising = UnityEngine.Object.FindObjectOfType<GravityWellCreature>()) != null, 6f);
+            float y = rising.transform.position.y;
+            Run(0.2f);
+            Assert.True(rising.transform.position.y > y + 2f, "a well creature rises");
+            Assert.False(rising.rigidbody.useGravity);
+
+            ObeliskSpawnPoint[] obelisks = UnityEngine.Object.FindObjectsOfType<ObeliskSpawnPoint>();
+            ObeliskSpawnPoint shown = null;
+            List<ObeliskSpawnPoint> hidden = obelisks.Where(o => !Shown(o)).ToList();
+            Until(() => (shown = hidden.FirstOrDefault(Shown)) != null || (hidden = obelisks.Where(o => !Shown(o)).ToList()) == null, 6f);
+            float since = Time.time;
+            Until(() => !Shown(shown), 3f);
+            Assert.InRange(Time.time - since, 1.8f, 2.45f);
+            Assert.False((bool)Build.Get(shown, "isAvailable"), "the point cools down");
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void SlingingIntoAnObeliskCreatureScoresIt()
+        {
+            StartLevel();
+            ObeliskSpawnPoint target = GameObject.Find("Obelisk2").GetComponent<ObeliskSpawnPoint>();
+            Until(() => Shown(target), 12f);
+            CreatureType type = target._currentCreature;
+            TapObject("Pole1");
+            Run(0.2f);
+            TapObject("Pole2");
+            Run(0.3f);
+            DragPhero(-60f, -100f);
+            int score = 0, time = 0;
+            for (int frames = 0; Shown(target) && frames < 100; frames++) { score = level.GetScore(); time = level._timeRemaining; Host.Frame(); }
+            bool enemy = type == CreatureType.Snake || type == CreatureType.Scorpion;
+            int points = type == CreatureType.Snake ? 1 : type == CreatureType.Scorpion ? 3 : -5;
+            Assert.Equal(1, type == CreatureType.Snake ? spawns.snakesStaticHit : type == CreatureType.Scorpion ? spawns.scorpionsStaticHit
+                : type == CreatureType.Geemy1 ? spawns.geemy1StaticHit : type == CreatureType.Geemy2 ? spawns.geemy2StaticHit : spawns.geemy3StaticHit);
+            Assert.Equal(score + (enemy ? points : 0), level.GetScore());
+            Assert.Equal(time + points, level._timeRemaining);
+            Assert.Equal(points.ToString("+ #;- #;0"), target.GetComponentInChildren<Text>().text);
+            Assert.All(target._deathEffects, e => Assert.True(e.isPlaying));
+            Assert.True(target._audioSources[0].isPlaying);
+            Assert.Equal(enemy, target._audioSources[1].isPlaying);
             Assert.Empty(Engine.Exceptions);
         }
     }

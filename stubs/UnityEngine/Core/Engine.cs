@@ -36,6 +36,8 @@ namespace UnityEngine
         /// <summary>Clears the world, time, input and every module's static state (scenes stay registered).</summary>
         public static void Reset()
         {
+            // The old world's objects are gone: statics still holding them see them as null.
+            foreach (GameObject go in all) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             all.Clear(); destroyQueue.Clear(); coroutines.Clear();
             pendingLevel = null; fixedAccumulator = 0f; Building = false; QuitRequested = false;
             Exceptions.Clear();

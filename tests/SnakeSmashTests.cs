@@ -138,5 +138,111 @@ namespace Tests
             Assert.Equal(enemy, target._audioSources[1].isPlaying);
             Assert.Empty(Engine.Exceptions);
         }
+
+        [Fact]
+        public void EachStageScoreMovesOneStageDropsTheSurplusAndRetunesTheSpawns()
+        {
+            StartLevel();
+            Torch torch = UnityEngine.Object.FindObjectOfType<Torch>();
+            Color before = torch._flames.startColor;
+            Assert.Equal(0, level._currentStage);
+            level.IncreaseScore(3);
+            Assert.Equal(0, level._currentStage);
+            level.IncreaseScore(7);   // stage score 4 + 7 = 11 crosses 5 once; the surplus is dropped
+            Assert.Equal(1, level._currentStage);
+            Assert.Equal(0, (int)Build.Get(level, "_stageScore"));
+            Assert.Equal(6, (int)Build.Get(level, "_scarabsPerStage"));
+            ObeliskSpawnPoint obelisk = UnityEngine.Object.FindObjectOfType<ObeliskSpawnPoint>();
+            Assert.Equal(1.7f, obelisk._timeout.min);
+            Assert.Equal(2.2f, obelisk._timeout.max);
+            Assert.Equal(0.15f, spawns._spawnFrequency.min);
+            level.IncreaseScore(5);
+            Assert.Equal(1, level._currentStage);
+            level.IncreaseScore(1);
+            Assert.Equal(2, level._currentStage);
+            Run(2.1f);
+            Assert.NotEqual(before, torch._flames.startColor);
+            GravityWellSpawnPoint well = UnityEngine.Object.FindObjectOfType<GravityWellSpawnPoint>();
+            Assert.Equal(torch._flames.startColor, ((ParticleSystem)Build.Get(well, "_gravityWellEffect")).startColor);
+        }
+
+        [Fact]
+        public void GameOverStopsTheLevelAndReportsIt()
+        {
+            StartLevel();
+            Platform.Authenticate(null, true);
+            FlingIntoRightWell();
+            Until(() => GameObject.Find("GameOver") != null, 40f);
+            int score = level.GetScore();
+            Assert.True(score > 0, "well creatures hit the player");
+            string countdown = level._UI._txtCountdown.text;
+            Assert.Equal(score, PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID_SNAKE_SMASH"]);
+            Assert.Contains("design SS:Finished", GameAnalytics.Events);
+            Assert.Contains("design SS:Finished:Score " + score, GameAnalytics.Events);
+            Assert.Contains(GameAnalytics.Events, e => e.StartsWith("design SS:Finished:TimePlayed "));
+            Assert.Contains("design SS:Stat:KilledSnakeGravityWell " + spawns.snakeGravityWellHit, GameAnalytics.Events);
+            Assert.Contains("design SS:Stat:KilledFriend3Static 0", GameAnalytics.Events);
+            Run(0.1f);
+            Assert.Empty(Creatures());
+            Run(3f);
+            Assert.Empty(Creatures());
+            Assert.Equal(countdown, level._UI._txtCountdown.text);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TimerShowsMinutesAndSecondsAndHitsChangeIt()
+        {
+            StartLevel();
+            level.AddSecondsToTimer(60);
+            Assert.Equal("01:15", Text("Countdown"));
+            level.IncreaseScore(3);
+            Assert.Equal("01:18", Text("Countdown"));
+            Assert.Equal("3", Text("Score"));
+            level.IncreaseScore(-5);
+            Assert.Equal("01:13", Text("Countdown"));
+            Assert.Equal(3, level.GetScore());
+            Assert.Equal(1, ComboPanel.scoreModifier);
+            Run(0.2f);
+            Color flash = GameObject.Find("Countdown").GetComponent<Text>().canvasRenderer.GetColor();
+            Assert.True(flash.r > 0.9f && flash.g < 0.7f, "a friend flashes the countdown red: " + flash);
+            level.AddSecondsToTimer(-73);
+            Assert.True(GameObject.Find("InGame") == null, "zero ends the game");
+        }
+
+        [Fact]
+        public void ProbabilityPicksByWeightAndFallsBackToTheLastElement()
+        {
+            Probability p = new Probability(new ElementProbability(CreatureType.Snake, 2f), new ElementProbability(CreatureType.Scorpion, 6f));
+            int scorpions = Enumerable.Range(0, 4000).Count(i => p.RandomCreature() == CreatureType.Scorpion);
+            Assert.InRange(scorpions, 2850, 3150);
+            // No draw falls within these bounds, so every pick falls through to the last element.
+            Probability past = new Probability(new ElementProbability(CreatureType.Snake, -1f), new ElementProbability(CreatureType.Geemy2, 0.5f));
+            Assert.All(Enumerable.Range(0, 50), i => Assert.Equal(CreatureType.Geemy2, past.RandomCreature()));
+        }
+
+        private class Recorder : Spawnpoint
+        {
+            public readonly List<CreatureType> Spawned = new List<CreatureType>();
+            public override bool Spawn(Creature creature) { Spawned.Add(creature.creatureType); return true; }
+            public override void Disable() { }
+            public override void SetTimeout(Range range) { }
+            public override void LookAtObject(Transform lookAt) { }
+        }
+
+        [Fact]
+        public void NoMoreThanThreeFriendsSpawnInARow()
+        {
+            Host.Start("W01C01");
+            SpawnpointManager manager = UnityEngine.Object.FindObjectOfType<SpawnpointManager>();
+            Recorder recorder = manager.gameObject.AddComponent<Recorder>();
+            manager.spawnPoints = new Spawnpoint[] { recorder };
+            manager.SetProbability(new Probability(new ElementProbability(CreatureType.Geemy1, 1f)));
+            manager._spawnFrequency = new Range(0.1f, 0.1f);
+            manager.StartSpawning(0f);
+            Run(7f);
+            string row = string.Concat(recorder.Spawned.Select(c => c == CreatureType.Snake ? "S" : "F"));
+            Assert.StartsWith("FFFSFFFSFFFS", row);
+        }
     }
 }

@@ -233,6 +233,7 @@ namespace Tests
             Assert.InRange(again, 2.99f, 5.05f);
 
             SoundEffectManager effect = Common.Sound<SoundEffectManager>("Hit", null);
+            effect.Play();
             music.EnableSound(false);
             Assert.Equal(new[] { 0f, 0f, 0f }, new[] { source.volume, effect.AudioSource.volume, AudioListener.volume });
             Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
@@ -274,8 +275,7 @@ namespace Tests
                 Add<SphereCollider>(bells[i].gameObject);
                 Add<Rigidbody>(bells[i].gameObject);
             }
-            foreach (SoundEffectsManager quiet in new SoundEffectsManager[] { custom, random, bells[0], bells[1] })
-                quiet.GetComponent<AudioSource>().playOnAwake = false;
+            medium.GetComponent<AudioSource>().playOnAwake = true;
             Engine.EndBuild();
 
             AudioSource m = medium.AudioSource, f = far.AudioSource, c = custom.AudioSource;

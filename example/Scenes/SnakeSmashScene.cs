@@ -20,7 +20,7 @@ namespace Example
 
             Common.SceneAudio();
             Common.MainCamera(CameraPosition);
-            Common.Player(new Vector3(0f, -20f, 0f), 60);
+            GameObject phero = Common.Player(new Vector3(0f, -20f, 0f), 60);
             Common.LevelAreas(CameraPosition);
             UI ui = Common.Canvas(LevelName.SnakeSmash, null);
 
@@ -72,6 +72,8 @@ namespace Example
 
             level._torchController = controller;
             level._spawnpointManager = manager;
+            Decor.Temple(null, controller._torchColor);
+            Decor.Level(ui, phero);
         }
 
         private static void Wall(string name, Vector3 position, Vector3 size)

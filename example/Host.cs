@@ -75,7 +75,9 @@ namespace Example
                 if (b.gameObject.name == name && b.isActiveAndEnabled)
                 {
                     Debug.Log("host: click " + name);
-                    b.onClick.Invoke();
+                    // As Unity's event system does, an exception in a click handler is logged, not thrown.
+                    try { b.onClick.Invoke(); }
+                    catch (Exception e) { Debug.LogException(e); }
                     return true;
                 }
             Debug.Log("host: no active button " + name);

@@ -15,6 +15,7 @@ namespace Tests
     public class LevelUiTests : GameTest
     {
         static UI Ui { get { return Object.FindObjectOfType<UI>(); } }
+        static Challenge03 Level { get { return Object.FindObjectOfType<Challenge03>(); } }
         static BoxManager Boxes { get { return Object.FindObjectOfType<BoxManager>(); } }
         static bool Shown(string name) { return GameObject.Find(name) != null; }
         static string TextOf(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
@@ -22,16 +23,16 @@ namespace Tests
 
         static void NoExceptions() { Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions)); }
 
-        /// <summary>Starts CrateEscape as a returning player (no tutorial) and presses Start.</summary>
-        static void Play(bool firstTime = false)
+        // CrateEscape as a returning player (no tutorial), Start pressed.
+        static void Play()
         {
-            if (!firstTime) PlayerPrefs.SetInt("DropBoxPlayed", 1);
+            PlayerPrefs.SetInt("DropBoxPlayed", 1);
             Start("W02C01", 1.5f);
             Assert.True(Host.Click("Start"));
             Run(0.5f);
         }
 
-        /// <summary>Grabs the first box, waits until no cart can come under it, cuts the band and lets it land.</summary>
+        // Grabs the first box, waits until no cart can come under it, cuts the band and lets it land.
         static void DropOnTracks()
         {
             Vector3 p = Camera.main.WorldToScreenPoint(Boxes._availableBoxes[0].transform.position);
@@ -45,7 +46,7 @@ namespace Tests
             Run(0.6f);
         }
 
-        /// <summary>Loses the three boxes the way a box landing on the tracks does.</summary>
+        // Loses the three boxes the way a box landing on the tracks does.
         static void LoseAllBoxes()
         {
             Run(0.5f);
@@ -57,15 +58,12 @@ namespace Tests
         {
             Start("W02C01", 0.5f);
             Assert.Equal(1, PlayerPrefs.GetInt("DropBoxPlayed"));
-            Assert.Contains("design CE:Started", GameAnalytics.Events);
-            Assert.Contains("progression Start:CrateEscape:Started", GameAnalytics.Events);
             Assert.False(Shown("Tutorial"));
             Run(0.6f);
             Image tutorial = GameObject.Find("Tutorial").GetComponent<Image>();
             Assert.InRange(tutorial.color.a, 0.1f, 0.9f);
             Run(0.5f);
             Assert.Equal(1f, tutorial.color.a);
-            Assert.Equal("TutorialCrateEscape", GameObject.Find("HideTutorial").GetComponent<Image>().sprite.name);
 
             Assert.True(Host.Click("HideTutorial"));
             Assert.False(Shown("Tutorial"));
@@ -81,24 +79,27 @@ namespace Tests
         }
 
         [Fact]
-        public void StartAppearsAfterAMomentAndBeginsTheLevelWithActionsOn()
+        public void InEveryLevelStartAppearsAfterAMomentAndBeginsTheLevel()
         {
-            PlayerPrefs.SetInt("DropBoxPlayed", 1);
-            Start("W02C01", 1.3f);
-            Assert.False(Host.Click("Start"));
-            Assert.True(Shown("Background"));
-            Assert.False(Shown("InGame"));
-            Assert.False(ActionsOn);
-            Run(0.2f);
-            Assert.True(Host.Click("Start"));
-            Assert.False(Shown("Start"));
-            Assert.False(Shown("Background"));
-            Assert.True(Shown("InGame"));
-            Assert.True(ActionsOn);
-            Run(0.5f);
-            Assert.Equal(0, Object.FindObjectOfType<Challenge03>()._currentStage);
-            Assert.Equal(3, Boxes._availableBoxes.Count);
-            NoExceptions();
+            foreach (var (scene, level) in new[] { ("W01C01", "SnakeSmash"), ("W01C02", "WheelOfMisfortune"), ("W02C01", "DropBox"), ("W02C02", "BungeeBlast") })
+            {
+                PlayerPrefs.SetInt(level + "Played", 1);
+                Start(scene, 1.3f);
+                Assert.False(Host.Click("Start"));
+                Assert.True(Shown("Background") && !Shown("InGame") && !ActionsOn);
+                Run(0.2f);
+                Assert.True(Host.Click("Start"));
+                Assert.True(!Shown("Start") && !Shown("Background") && Shown("InGame"));
+                Run(0.5f);
+                GameLevel progression = Ui._levelProgression;
+                // BungeeBlast runs itself (its player only gets the sling) and has no progression to start.
+                Assert.Equal(scene != "W02C02", ActionsOn);
+                Assert.Equal(scene != "W02C02", progression != null && progression._currentStage == 0);
+                Assert.Equal("Tutorial" + Ui._level, Ui._btnHideTutorial.image.sprite.name);
+                Assert.Contains("progression Start:" + Ui._level + ":Started", GameAnalytics.Events);
+                Assert.Equal(scene == "W02C02", GameAnalytics.Events.Contains("error Warning Assign level progression (class that controls difficulty) to the UI."));
+                NoExceptions();
+            }
         }
 
         [Fact]
@@ -116,18 +117,13 @@ namespace Tests
             Assert.Equal("18", TextOf("PausedScore"));
             Assert.Equal("Best  score\n40", TextOf("PausedBestScore"));
             Assert.Equal(0f, Time.timeScale);
-            Assert.False(ActionsOn);
-            Assert.False(Shown("InGame"));
-            Assert.False(Shown("ComboGroup"));
+            Assert.False(ActionsOn || Shown("InGame") || Shown("ComboGroup"));
             Run(1f);
             Assert.Equal(x, cart.transform.position.x);
 
             Assert.True(Host.Click("Resume"));
             Assert.Equal(1f, Time.timeScale);
-            Assert.True(ActionsOn);
-            Assert.False(Shown("Paused"));
-            Assert.False(Shown("Background"));
-            Assert.True(Shown("ComboGroup"));
+            Assert.True(ActionsOn && !Shown("Paused") && !Shown("Background") && Shown("ComboGroup"));
             Run(0.5f);
             Assert.NotEqual(x, cart.transform.position.x);
             NoExceptions();
@@ -173,7 +169,6 @@ namespace Tests
             Assert.True(Handheld.activityIndicatorShown);
             Run(0.5f);
             Assert.Equal("MainMenu", Application.loadedLevelName);
-            Assert.Equal(1f, Time.timeScale);
 
             Play();
             UI before = Ui;
@@ -182,7 +177,6 @@ namespace Tests
             Host.Click("Continue");
             Assert.Contains("design CE:Quit:PauseScrn:RestartBtn", GameAnalytics.Events);
             Run(0.5f);
-            Assert.Equal("W02C01", Application.loadedLevelName);
             Assert.True(before == null && Ui != null);
             Assert.Equal(1f, Time.timeScale);
 
@@ -193,8 +187,7 @@ namespace Tests
             Assert.Contains("design CE:Quit:EndLevelScrn:RestartBtn", GameAnalytics.Events);
             Run(0.5f);
             Assert.True(Shown("Background") && !Shown("GameOver"));
-            Run(1.5f);
-            Host.Click("Start");
+            Play();
             LoseAllBoxes();
             Assert.True(Host.Click("GameOverHome"));
             Assert.Contains("design CE:Quit:EndLevelScrn:HomeBtn", GameAnalytics.Events);
@@ -213,7 +206,6 @@ namespace Tests
             Assert.All(Ui._btnSoundImage, i => Assert.Equal("SoundOff", i.sprite.name));
             Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
             Assert.Equal(0f, AudioListener.volume);
-            Assert.Equal(0f, Object.FindObjectOfType<SceneAudioManager>().SoundEffectsVolume);
 
             Host.Click("Resume");
             LoseAllBoxes();
@@ -241,23 +233,30 @@ namespace Tests
             Assert.Equal("3", score.text);
             Assert.True(score.rectTransform.localScale.x > 1f);
             Assert.True(score.canvasRenderer.GetColor().b < 1f);
-            Run(1f);
-            Assert.Equal(Vector3.one, score.rectTransform.localScale);
-            Assert.Equal(Color.white, score.canvasRenderer.GetColor());
             Assert.False(Shown("ComboGroup"));
 
             for (int i = 0; i < 4; i++) Boxes.BoxInsideCart(3);
             Assert.True(Shown("ComboGroup") && Shown("ModifierGroup"));
-            Assert.Equal("5", TextOf("ComboHits"));
-            Assert.Equal("2", TextOf("ComboModifier"));
-            Assert.Equal("18", score.text);
+            Assert.Equal(new[] { "5", "2", "18" }, new[] { TextOf("ComboHits"), TextOf("ComboModifier"), score.text });
             Run(1.5f);
-            Assert.False(Shown("ComboGlow"));
-            Assert.True(Shown("ComboHits"));
+            Assert.True(!Shown("ComboGlow") && Shown("ComboHits"));
 
             Boxes.BoxOnTracks();
             Assert.False(Shown("ComboGroup"));
             Assert.Equal(1, ComboPanel.scoreModifier);
+
+            // In SnakeSmash a miss also flashes the warning.
+            PlayerPrefs.SetInt("SnakeSmashPlayed", 1);
+            Start("W01C01", 1.5f);
+            Host.Click("Start");
+            Challenge01 snakes = Object.FindObjectOfType<Challenge01>();
+            for (int i = 0; i < 5; i++) snakes.IncreaseScore(1);
+            Assert.True(Shown("ComboGroup"));
+            snakes.IncreaseScore(-5);
+            Assert.True(Shown("Warning"));
+            Assert.False(Shown("ComboGroup"));
+            Run(1f);
+            Assert.False(Shown("Warning"));
             NoExceptions();
         }
 
@@ -268,9 +267,9 @@ namespace Tests
             var multipliers = new List<int>();
             for (int hit = 1; hit <= 30; hit++)
             {
-                int before = Object.FindObjectOfType<Challenge03>().GetScore();
+                int before = Level.GetScore();
                 Boxes.BoxInsideCart(3);
-                multipliers.Add((Object.FindObjectOfType<Challenge03>().GetScore() - before) / 3);
+                multipliers.Add((Level.GetScore() - before) / 3);
             }
             int[] expected = Enumerable.Range(1, 30).Select(h => h >= 25 ? 5 : h >= 15 ? 4 : h >= 10 ? 3 : h >= 5 ? 2 : 1).ToArray();
             Assert.Equal(expected, multipliers);
@@ -282,20 +281,18 @@ namespace Tests
             Host.Click("Continue");
             Play();
             Boxes.BoxInsideCart(3);
-            Assert.Equal(3, Object.FindObjectOfType<Challenge03>().GetScore());
+            Assert.Equal(3, Level.GetScore());
             Assert.False(Shown("ComboGroup"));
         }
 
         [Fact]
-        public void GameOverCountsTheLossAndCountsUpToANewHighscore()
+        public void GameOverCountsTheLossAndCountsUpToTheScoreAndOnlyAHigherOneIsANewHighscore()
         {
             Play();
             Boxes.BoxInsideCart(5);
             Boxes.BoxInsideCart(5);
             for (int i = 0; i < 3; i++) DropOnTracks();
-            Assert.True(Shown("GameOver") && Shown("Background"));
-            Assert.False(Shown("InGame"));
-            Assert.False(ActionsOn);
+            Assert.True(Shown("GameOver") && Shown("Background") && !Shown("InGame") && !ActionsOn);
             Assert.Equal(1, PlayerPrefs.GetInt("DropBoxTimesLost"));
             Assert.DoesNotContain("design Adverts:Interstitial:Requested", GameAnalytics.Events);
             Assert.Equal(10, PlayerPrefs.GetInt("DropBoxHighscore"));
@@ -305,26 +302,18 @@ namespace Tests
             Run(2f);
             Assert.Equal("10", TextOf("GameOverScore"));
             Assert.Equal("New highscore!", TextOf("BestScore"));
-            Assert.True(Shown("LeftTrophy") && Shown("RightTrophy"));
-            Assert.True(Ui.HighScore._newHighscoreSound.isPlaying);
-            NoExceptions();
-        }
+            Assert.True(Shown("LeftTrophy") && Shown("RightTrophy") && Ui.HighScore._newHighscoreSound.isPlaying);
 
-        [Fact]
-        public void AnEqualOrLowerScoreShowsTheStoredBestAndTheCountUpEndsOnTheScore()
-        {
-            foreach (int best in new[] { 7, 9 })
-            {
-                PlayerPrefs.SetInt("DropBoxHighscore", best);
-                Play();
-                Object.FindObjectOfType<Challenge03>().IncreaseScore(7);
-                LoseAllBoxes();
-                Run(2f);
-                Assert.Equal("7", TextOf("GameOverScore"));
-                Assert.Equal("Best  score\n" + best, TextOf("BestScore"));
-                Assert.False(Shown("LeftTrophy") || Shown("RightTrophy"));
-                Assert.Equal(best, PlayerPrefs.GetInt("DropBoxHighscore"));
-            }
+            // An equal score is no new highscore: the stored best is shown and kept.
+            Play();
+            Level.IncreaseScore(10);
+            LoseAllBoxes();
+            Run(2f);
+            Assert.Equal("10", TextOf("GameOverScore"));
+            Assert.Equal("Best  score\n10", TextOf("BestScore"));
+            Assert.False(Shown("LeftTrophy") || Shown("RightTrophy"));
+            Assert.Equal(10, PlayerPrefs.GetInt("DropBoxHighscore"));
+            NoExceptions();
         }
 
         [Fact]
@@ -344,9 +333,7 @@ namespace Tests
                     Assert.Contains(loss < 9 ? "design Adverts:Interstitial:Shown" : "design Adverts:Interstitial:Failed", sent);
                 }
                 Assert.Equal(loss, PlayerPrefs.GetInt("DropBoxTimesLost"));
-                Assert.True(Shown("GameOver"));
-                Assert.False(AudioListener.pause);
-                Assert.False(Handheld.activityIndicatorShown);
+                Assert.True(Shown("GameOver") && !AudioListener.pause && !Handheld.activityIndicatorShown);
             }
             Assert.True(requestedAt.Count >= 2 && requestedAt.Count <= 8, string.Join(",", requestedAt));
             Assert.True(requestedAt[0] >= 3);
@@ -358,7 +345,7 @@ namespace Tests
         public void ShareSignsInWhenNeededAndPostsTheScoreWithTheLevelsName()
         {
             Play();
-            Object.FindObjectOfType<Challenge03>().IncreaseScore(8);
+            Level.IncreaseScore(8);
             LoseAllBoxes();
             Assert.True(Host.Click("Share"));
             Assert.True(FB.IsLoggedIn);

@@ -106,6 +106,7 @@ namespace Tests
         public void PauseShowsTheScoreAndBestAndFreezesTheGameUntilResume()
         {
             PlayerPrefs.SetInt("DropBoxHighscore", 40);
+            Engine.DebugBuild = true;
             Play();
             for (int i = 0; i < 5; i++) Boxes.BoxInsideCart(3);
             Run(3f);
@@ -126,6 +127,8 @@ namespace Tests
             Assert.True(ActionsOn && !Shown("Paused") && !Shown("Background") && Shown("ComboGroup"));
             Run(0.5f);
             Assert.NotEqual(x, cart.transform.position.x);
+            // The debug build's frame counter takes no harm from the paused frames.
+            Assert.DoesNotContain("NaN", TextOf("FPS"));
             NoExceptions();
         }
 

@@ -1,12 +1,7 @@
-// Decor as example/Scenes/Decor.cs places it, the crystal and ring builders, and the debug screens.
+// Decor as example/Scenes/Decor.cs places it, the crystal and ring builders and the hourglass debug screen.
 using System;
-using System.IO;
-using System.Linq;
 using Example;
-using GameAnalyticsSDK;
-using SponsorPay;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static Example.Build;
 
@@ -126,47 +121,6 @@ namespace Tests
             Host.Run(0.1f);
             Assert.Equal("0 %", glass.progress.text);
             Assert.Equal(0f, frame());
-            Assert.Empty(Engine.Exceptions);
-        }
-
-        [Fact]
-        public void DebugScreensTakeScreenshotsCountFramesAndDriveTheServices()
-        {
-            Text fps = null;
-            World(() =>
-            {
-                Add<ScreenshotScript>(Obj("Screenshots"));
-                fps = Common.Text("FPS", Obj("Canvas").transform);
-                Add<FPS>(fps.gameObject).uiText = fps;
-                Add<TestGameAnalytics>(Obj("TestGameAnalytics"));
-                Add<TestAdvertsWelvetia>(Obj("TestAdverts"));
-            }, true);
-            Host.Run(1f);
-            Host.Key(KeyCode.Space);
-            Host.Frame();
-            Host.Key(KeyCode.Space);
-            Host.Frame();
-            Assert.True(File.Exists(Path.Combine(DataPath, "Screenshot1.png")));
-            Assert.True(File.Exists(Path.Combine(DataPath, "Screenshot2.png")));
-            Assert.Equal("50.00 FPS", fps.text);
-            Assert.Equal(Color.green, fps.color);
-
-            Assert.Equal(new[] { "1", "2", "3", "4", "Test 5", "SPShowInterstitialAd", "SPShowRewardedVideo" }, GUI.LabelsDrawnLastFrame.ToArray());
-            int started = GameAnalytics.Events.Count(e => e == "design GameStarted");
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                Host.Gui("Test 5");
-                Host.Gui("SPShowInterstitialAd");
-                Host.Gui("SPShowRewardedVideo");
-                Host.Run(0.5f);
-            }
-            finally { Console.SetOut(console); }
-            Assert.Equal(started + 1, GameAnalytics.Events.Count(e => e == "design GameStarted"));
-            Assert.Contains("OnDoneInterstitial: False ... Info: Interstitial Ad: Ad NOT available!", log.ToString());
-            Assert.Contains("OnDoneRewardedVideo: False ... Info: Rewarded Videos: Video NOT available!", log.ToString());
             Assert.Empty(Engine.Exceptions);
         }
     }

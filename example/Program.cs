@@ -42,7 +42,7 @@ namespace Example
             Host.Start(scene);
             foreach (var c in commands) { string[] w = c.Value; Host.At(c.Key, () => Execute(w)); }
             float end = runFor > 0f ? runFor : Math.Max(last + 3f, 5f);
-            while (!Engine.QuitRequested && Time.realtimeSinceStartup < end) Host.Frame();
+            Host.Run(end - Time.realtimeSinceStartup);
             Console.WriteLine("[" + Time.time.ToString("0.00").PadLeft(7) + "] host: run ended (" + Engine.Exceptions.Count + " exceptions logged)");
             return 0;
         }

@@ -137,18 +137,12 @@ namespace Example
 
         public static Image Image(string name, Transform parent)
         {
-            GameObject go = new GameObject(name);
-            go.AddComponent<RectTransform>();
-            go.transform.SetParent(parent, false);
-            return Add<Image>(go);
+            return Add<Image>(Panel(name, parent));
         }
 
         public static Text Text(string name, Transform parent, string text = "")
         {
-            GameObject go = new GameObject(name);
-            go.AddComponent<RectTransform>();
-            go.transform.SetParent(parent, false);
-            Text t = Add<Text>(go);
+            Text t = Add<Text>(Panel(name, parent));
             t.text = text;
             return t;
         }

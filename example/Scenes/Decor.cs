@@ -66,9 +66,8 @@ namespace Example
         /// <summary>An invisible full-size raycast target on a canvas (TouchScript to uGUI).</summary>
         public static ButtonCollider TouchTarget(string name, Transform canvas)
         {
-            GameObject go = new GameObject(name);
-            go.AddComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
-            go.transform.SetParent(canvas, false);
+            GameObject go = Common.Panel(name, canvas);
+            ((RectTransform)go.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
             return Add<ButtonCollider>(go);
         }
 

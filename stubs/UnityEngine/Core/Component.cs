@@ -31,8 +31,6 @@ namespace UnityEngine
         public Camera camera { get { return gameObjectRef.camera; } }
         public Light light { get { return gameObjectRef.light; } }
 
-        public void SendMessage(string method, object arg = null) { gameObjectRef.SendMsg(method, arg); }
-
         /// <summary>Called when the component wakes (engine components hook in here).</summary>
         internal virtual void EngineAwake() { }
         internal virtual void EngineEnable() { }
@@ -72,25 +70,9 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string method)
-        {
-            object r = Engine.InvokeReturning(this, method, null);
-            return r is IEnumerator e ? StartCoroutine(e) : null;
-        }
-
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-        public void Invoke(string method, float time) { StartCoroutine(InvokeLater(method, time)); }
-
-        private IEnumerator InvokeLater(string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Invoke(this, method, null);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

@@ -179,7 +179,7 @@ namespace UnityEngine
 
         internal static bool HasMethod(MonoBehaviour mb, string name) { return Find(mb.GetType(), name) != null; }
 
-        internal static object InvokeReturning(MonoBehaviour mb, string name, object arg)
+        private static object InvokeReturning(MonoBehaviour mb, string name, object arg)
         {
             MethodInfo m = Find(mb.GetType(), name);
             if (m == null) return null;

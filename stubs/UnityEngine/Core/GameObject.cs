@@ -82,9 +82,7 @@ namespace UnityEngine
             {
                 RectTransform rt = new RectTransform();
                 rt.CopyFrom(_transform);
-                components[0] = rt;
-                rt.gameObjectRef = this;
-                _transform = rt;
+                ReplaceTransform(rt);
                 return rt;
             }
             Component c = (Component)Activator.CreateInstance(type, true);
@@ -106,13 +104,6 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type && !c.destroyed) return c;
             return null;
         }
 
@@ -194,8 +185,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> list = new List<GameObject>();
@@ -210,7 +199,5 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb && !c.destroyed) Engine.Invoke(mb, method, arg);
         }
-
-        public void SendMessage(string method, object arg = null) { SendMsg(method, arg); }
     }
 }

@@ -43,6 +43,7 @@ namespace Example
             foreach (var c in commands) { string[] w = c.Value; Host.At(c.Key, () => Execute(w)); }
             float end = runFor > 0f ? runFor : Math.Max(last + 3f, 5f);
             Host.Run(end - Time.realtimeSinceStartup);
+            Engine.Quit();
             Console.WriteLine("[" + Time.time.ToString("0.00").PadLeft(7) + "] host: run ended (" + Engine.Exceptions.Count + " exceptions logged)");
             return 0;
         }

@@ -9,7 +9,6 @@ namespace Example
 {
     public static class Host
     {
-        public static readonly string[] SceneNames = { "Loading", "MainMenu", "W01C01", "W01C02", "W02C01", "W02C02" };
         private static readonly List<KeyValuePair<float, Action>> events = new List<KeyValuePair<float, Action>>();
         private static bool registered;
 
@@ -31,7 +30,7 @@ namespace Example
             Register();
             Engine.Reset();
             events.Clear();
-            if (scene == null || scene == SceneNames[0])
+            if (scene == null || scene == "Loading")
             {
                 Engine.LoadLevelNow(0);
                 return;
@@ -58,8 +57,6 @@ namespace Example
             }
             Engine.Step();
         }
-
-        public static bool Idle { get { return events.Count == 0; } }
 
         public static void At(float delay, Action action)
         {

@@ -44,7 +44,7 @@ namespace Example
             float end = runFor > 0f ? runFor : Math.Max(last + 3f, 5f);
             Host.Run(end - Time.realtimeSinceStartup);
             Engine.Quit();
-            Console.WriteLine("[" + Time.time.ToString("0.00").PadLeft(7) + "] host: run ended (" + Engine.Exceptions.Count + " exceptions logged)");
+            Debug.Print("host: run ended (" + Engine.Exceptions.Count + " exceptions logged)");
             return 0;
         }
 

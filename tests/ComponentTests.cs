@@ -262,15 +262,12 @@ namespace Tests
         [Fact]
         public void MaduFollowsThePlayerOrATargetAndBacksOffFromObstacles()
         {
-            MaduFollow madu = null;
-            Transform player = null, target = null;
-            World(() =>
-            {
-                player = Obj("Phero", null, Vector3.zero, "Player", "Player").transform;
-                target = Obj("Cage", null, new Vector3(-40f, 0f, 0f)).transform;
-                madu = Decor.Madu(player);
-            });
-            Assert.Equal(new Vector3(0f, 5f, -8f), madu.transform.position);
+            // The Madu that the BungeeBlast scene builds, with the player held in place.
+            Host.Start("W02C02");
+            MaduFollow madu = UnityEngine.Object.FindObjectOfType<MaduFollow>();
+            Transform player = madu._playerTrans, target = Obj("Cage", null, new Vector3(-40f, 0f, 0f)).transform;
+            player.GetComponent<Rigidbody>().isKinematic = true;
+            Assert.Equal(BungeeBlastScene.TeleportExit + new Vector3(0f, 5f, -8f), madu.transform.position);
             player.position = new Vector3(40f, 0f, 0f);
             float last = 0f, fastest = 0f;
             for (int i = 0; i < 300; i++)
@@ -292,7 +289,7 @@ namespace Tests
             Assert.True(madu.transform.position.x > -34f);             // back on its way to the player
 
             Vector3 at = madu.transform.position;
-            GameObject rock = Obj("Pole", null, at, null, "Poles");
+            GameObject rock = Obj("Rock", null, at, null, "Default");
             Add<SphereCollider>(rock).radius = 20f;
             Host.Run(0.5f);
             Assert.True(madu.transform.position.z < at.z);

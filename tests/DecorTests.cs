@@ -23,7 +23,7 @@ namespace Tests
                 torch = Add<Torch>(Obj("Torch"));
                 torch._flames = Add<ParticleSystem>(Obj("Flames", torch.transform));
                 torch._light = Add<SpriteRenderer>(Obj("Light", torch.transform));
-                Decor.Rope(null, new Vector3(0f, 20f, 0f), Obj("Phero").transform);
+                Decor.Rope(new Vector3(0f, 20f, 0f), Obj("Phero").transform);
                 effect = Common.Effect("CutEffect");
                 Decor.FrontParticles(effect);
             });

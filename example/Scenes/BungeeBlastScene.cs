@@ -94,7 +94,7 @@ namespace Example
             GameObject go = Trigger(name, null, position, size);
             go.tag = "Teleporter";
             Add<MeshRenderer>(go);
-            Add<AudioSource>(go).clip = Clip("TeleportSFX");
+            Common.Audio(go, "TeleportSFX");
             TeleporterScript teleporter = Add<TeleporterScript>(go);
             teleporter._teleportPosition = exit;
             teleporter._layerMask = Mask("Player");
@@ -128,7 +128,7 @@ namespace Example
             Add<ParticleSystem>(Obj("ScarabParticleSystem", cage.transform)).playOnAwake = false;
             GameObject extraLife = Obj("PheroParticleSystem", cage.transform);
             Add<ParticleSystem>(extraLife).playOnAwake = false;
-            Add<AudioSource>(extraLife).clip = Clip("ExtraLife");
+            Common.Audio(extraLife, "ExtraLife");
             return Prefab(cage);
         }
 

@@ -13,7 +13,7 @@ namespace Example
         public static GameObject SceneAudio()
         {
             GameObject go = Obj("SceneAudio");
-            Add<AudioSource>(go).clip = Clip("Music");
+            Audio(go, "Music");
             Add<SceneAudioManager>(go);
             return go;
         }
@@ -43,9 +43,7 @@ namespace Example
         public static T Sound<T>(string name, Transform parent) where T : SoundEffectsManager
         {
             GameObject go = Obj(name, parent);
-            AudioSource source = Add<AudioSource>(go);
-            source.clip = Clip(name);
-            source.playOnAwake = false;
+            Audio(go, name, false);
             T sfx = Add<T>(go);
             if (sfx is SoundEffectPlayRandom random) random._soundEffects = new List<AudioClip> { Clip(name + "1"), Clip(name + "2") };
             return sfx;
@@ -115,9 +113,7 @@ namespace Example
             Add<ActionManager>(phero);
 
             // Impact sounds: the loud list above 20 units/s.
-            AudioSource bump = Add<AudioSource>(phero);
-            bump.clip = Clip("Bump");
-            bump.playOnAwake = false;
+            Audio(phero, "Bump", false);
             Add<SoundEffectPlayRandomOnCollide>(phero)._soundEffects = new List<AudioClip> { Clip("Bump1"), Clip("Bump2") };
             Add<PlayerVelocitySoundSwitch>(phero)._velocityGreaterClips = new List<AudioClip> { Clip("LoudBump1"), Clip("LoudBump2") };
             return phero;
@@ -164,11 +160,12 @@ namespace Example
             return go;
         }
 
-        public static AudioSource Audio(string name, Transform parent)
+        /// <summary>An AudioSource on go with a placeholder clip.</summary>
+        public static AudioSource Audio(GameObject go, string clip, bool playOnAwake = true)
         {
-            GameObject go = Obj(name, parent);
             AudioSource source = Add<AudioSource>(go);
-            source.clip = Clip(name);
+            source.clip = Clip(clip);
+            source.playOnAwake = playOnAwake;
             return source;
         }
 
@@ -218,7 +215,7 @@ namespace Example
             ui._txtGameOverScore = Text("GameOverScore", over.transform, "0");
             GameObject high = Panel("HighScore", over.transform);
             HighscorePanel highscore = ui.HighScore = Add<HighscorePanel>(high);
-            highscore._newHighscoreSound = Audio("NewHighscoreSFX", high.transform);
+            highscore._newHighscoreSound = Audio(Obj("NewHighscoreSFX", high.transform), "NewHighscoreSFX");
             highscore._imgLeftTrophy = Image("LeftTrophy", high.transform);
             highscore._imgRightTrophy = Image("RightTrophy", high.transform);
             highscore._imgLeftTrophy.gameObject.SetActive(false);
@@ -247,17 +244,33 @@ namespace Example
             Add<FPS>(fps.gameObject).uiText = fps;
             ui._fpsCounter = fps.gameObject;
 
-            ui._buttonClick = Audio("ButtonClick", r);
-            ui._scoreTick = Audio("ScoreTick", r);
+            ui._buttonClick = Audio(Obj("ButtonClick", r), "ButtonClick");
+            ui._scoreTick = Audio(Obj("ScoreTick", r), "ScoreTick");
             Image white = Image("WhiteFade", r);
             Set(Add<FadeOutEffect>(white.gameObject), "_whiteScreen", white);
             return ui;
         }
 
-        /// <summary>A static pole (layer Poles) the bands stick to.</summary>
-        public static GameObject Pole(string name, Vector3 position, Transform parent = null)
+        /// <summary>A level torch: flames and a light sprite that TorchesController colours.</summary>
+        public static Torch Torch(string name, Transform parent, Vector3 position)
         {
-            GameObject pole = Obj(name, parent, position, null, "Poles");
+            GameObject go = Obj(name, parent, position);
+            Torch torch = Add<Torch>(go);
+            torch._flames = Add<ParticleSystem>(Obj("Flames", go.transform));
+            torch._light = Add<SpriteRenderer>(Obj("Light", go.transform));
+            return torch;
+        }
+
+        /// <summary>A wall (Default, what the slingshot's pull stops at).</summary>
+        public static void Wall(Transform parent, string name, Vector3 position, Vector3 size)
+        {
+            Add<BoxCollider>(Obj(name, parent, position)).size = size;
+        }
+
+        /// <summary>A static pole (layer Poles) the bands stick to.</summary>
+        public static GameObject Pole(string name, Vector3 position)
+        {
+            GameObject pole = Obj(name, null, position, null, "Poles");
             Add<SphereCollider>(pole).radius = 1f;
             Add<MeshRenderer>(pole);
             return pole;

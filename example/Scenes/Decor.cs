@@ -1,5 +1,5 @@
 // Decor the scene builders add (SCENES.md §3): backgrounds, torches, spinners, front-drawn particles,
-// UI gradients and touch targets, a decorative rope, and Madu following the player. Nothing looks these up.
+// UI gradients, touch targets and a decorative rope. Nothing looks these up.
 using UnityEngine;
 using UnityEngine.UI;
 using static Example.Build;
@@ -72,24 +72,13 @@ namespace Example
         }
 
         /// <summary>A band drawn from its anchor to Phero every frame (MainMenu, W02C01).</summary>
-        public static UpdateBandage Rope(Transform parent, Vector3 anchor, Transform phero)
+        public static UpdateBandage Rope(Vector3 anchor, Transform phero)
         {
-            GameObject rope = Obj("Rope", parent, anchor);
+            GameObject rope = Obj("Rope", null, anchor);
             Add<LineRenderer>(rope);
             UpdateBandage u = Add<UpdateBandage>(rope);
             u.phero = phero;
             return u;
-        }
-
-        /// <summary>W02C02: Madu flies after the player, backing off from poles.</summary>
-        public static MaduFollow Madu(Transform player)
-        {
-            GameObject madu = Obj("MaduCompanion", null, player.position + new Vector3(0f, 5f, -8f));
-            Add<MeshRenderer>(madu);
-            MaduFollow m = Add<MaduFollow>(madu);
-            m._playerTrans = player;
-            m._avoidanceLayerMask = Mask("Poles");
-            return m;
         }
 
         private static GameObject Quad(string name, Transform parent, Vector3 position, Vector3 scale)

@@ -55,7 +55,7 @@ namespace Example
             menuCamera.maduOffset = new Vector3(5f, -3f, 20f);
             ui._cameraController = menuCamera;
             for (int i = 0; i < doors.Length; i++) Decor.Torch("Torch" + i, doors[i].transform, new Vector3(6f, 4f, 0f), Color.yellow);
-            Decor.Rope(null, new Vector3(0f, 24f, 0f), phero.transform);
+            Decor.Rope(new Vector3(0f, 24f, 0f), phero.transform);
         }
 
         /// <summary>A door (tag MenuDoor): collider covering the screen centre seen from its camera spot, animator, swirl, open sound.</summary>
@@ -84,7 +84,7 @@ namespace Example
 
             ui.swipeSFX = Sound<SoundEffectManager>("SwipeSFX", r);
             ui.swipeSFX.GetComponent<AudioSource>().playOnAwake = false;
-            ui._buttonClick = Audio("ButtonClick", r);
+            ui._buttonClick = Audio(Obj("ButtonClick", r), "ButtonClick");
             ui._buttonClick.playOnAwake = false;
 
             ui.MoveLeftButton = Arrow("MoveLeft", r, new Vector2(-360f, 0f), new Vector2(-380f, 0f));

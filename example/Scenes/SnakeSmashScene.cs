@@ -31,14 +31,13 @@ namespace Example
             level.greenColor = new Color(0.2f, 0.9f, 0.2f);
             level.redColor = new Color(0.9f, 0.1f, 0.1f);
             level._timeRemaining = 15;
-            level._tick = Common.Audio("TickSFX", level.transform);
-            level._tick.playOnAwake = false;
+            level._tick = Common.Audio(Obj("TickSFX", level.transform), "TickSFX", false);
 
             // Arena: floor, ceiling and walls (Default, what the slingshot's pull stops at).
-            Wall("Floor", new Vector3(0f, -22f, 0f), new Vector3(84f, 2f, 4f));
-            Wall("Ceiling", new Vector3(0f, 33f, 0f), new Vector3(84f, 2f, 4f));
-            Wall("WallLeft", new Vector3(-41f, 5f, 0f), new Vector3(2f, 60f, 4f));
-            Wall("WallRight", new Vector3(41f, 5f, 0f), new Vector3(2f, 60f, 4f));
+            Common.Wall(null, "Floor", new Vector3(0f, -22f, 0f), new Vector3(84f, 2f, 4f));
+            Common.Wall(null, "Ceiling", new Vector3(0f, 33f, 0f), new Vector3(84f, 2f, 4f));
+            Common.Wall(null, "WallLeft", new Vector3(-41f, 5f, 0f), new Vector3(2f, 60f, 4f));
+            Common.Wall(null, "WallRight", new Vector3(41f, 5f, 0f), new Vector3(2f, 60f, 4f));
             Common.Pole("Pole1", new Vector3(-7f, -10f, 0f));
             Common.Pole("Pole2", new Vector3(7f, -10f, 0f));
 
@@ -67,25 +66,13 @@ namespace Example
             GameObject torches = Obj("Torches");
             TorchesController controller = Add<TorchesController>(torches);
             controller._torchColor = new Color(1f, 0.6f, 0.2f);
-            controller._torches = new[] { Torch("Torch1", torches.transform, new Vector3(-36f, 26f, 0f)), Torch("Torch2", torches.transform, new Vector3(36f, 26f, 0f)) };
+            controller._torches = new[] { Common.Torch("Torch1", torches.transform, new Vector3(-36f, 26f, 0f)), Common.Torch("Torch2", torches.transform, new Vector3(36f, 26f, 0f)) };
             controller._gravityWells = new[] { well1, well2 };
 
             level._torchController = controller;
             level._spawnpointManager = manager;
             Decor.Temple(null, controller._torchColor);
             Decor.Level(ui, phero);
-        }
-
-        private static void Wall(string name, Vector3 position, Vector3 size)
-        {
-            Add<BoxCollider>(Obj(name, null, position)).size = size;
-        }
-
-        private static void Sfx(GameObject go, string clip)
-        {
-            AudioSource source = Add<AudioSource>(go);
-            source.clip = Clip(clip);
-            source.playOnAwake = false;
         }
 
         private static CreatureFXColors Colors(Color spawn, Color text)
@@ -100,8 +87,8 @@ namespace Example
             GameObject go = Obj(name, parent, position);
             Add<Rigidbody>(go).isKinematic = true;
             Add<ParticleSystem>(go);
-            Sfx(go, "CreatureDeath");
-            Sfx(go, "EnemyDeath");
+            Common.Audio(go, "CreatureDeath", false);
+            Common.Audio(go, "EnemyDeath", false);
             ObeliskSpawnPoint point = Add<ObeliskSpawnPoint>(go);
             point._cooldown = 1f;
             point._deathEffects = new[] { Add<ParticleSystem>(Obj("Burst", go.transform)), Add<ParticleSystem>(Obj("Ghost", go.transform)) };
@@ -152,8 +139,8 @@ namespace Example
         private static GameObject CreatureFX()
         {
             GameObject go = Obj("WellCreatureFX");
-            Sfx(go, "CreatureDeath");
-            Sfx(go, "EnemyDeath");
+            Common.Audio(go, "CreatureDeath", false);
+            Common.Audio(go, "EnemyDeath", false);
             Add<GravityWellCreatureFX>(go);
             Add<ParticleSystem>(Obj("Burst", go.transform));
             Add<ParticleSystem>(Obj("Ghost", go.transform));
@@ -185,15 +172,6 @@ namespace Example
             GameObject trap = Obj("Top", go.transform, new Vector3(0f, 51f, 0f), null, "Traps");
             Add<BoxCollider>(trap).size = new Vector3(8f, 1f, 4f);
             return point;
-        }
-
-        private static Torch Torch(string name, Transform parent, Vector3 position)
-        {
-            GameObject go = Obj(name, parent, position);
-            Torch torch = Add<Torch>(go);
-            torch._flames = Add<ParticleSystem>(Obj("Flames", go.transform));
-            torch._light = Add<SpriteRenderer>(Obj("Light", go.transform));
-            return torch;
         }
     }
 }

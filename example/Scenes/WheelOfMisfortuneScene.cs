@@ -40,16 +40,7 @@ namespace Example
 
             GameObject torches = Obj("Torches");
             TorchesController torchController = Add<TorchesController>(torches);
-            var torchList = new List<Torch>();
-            foreach (float x in new[] { -30f, 30f })
-            {
-                GameObject t = Obj("Torch", torches.transform, new Vector3(x, 20f, 2f));
-                Torch torch = Add<Torch>(t);
-                torch._flames = Add<ParticleSystem>(Obj("Flames", t.transform));
-                torch._light = Add<SpriteRenderer>(Obj("Light", t.transform));
-                torchList.Add(torch);
-            }
-            torchController._torches = torchList.ToArray();
+            torchController._torches = new[] { Common.Torch("Torch", torches.transform, new Vector3(-30f, 20f, 2f)), Common.Torch("Torch", torches.transform, new Vector3(30f, 20f, 2f)) };
             torchController._gravityWells = new GravityWellSpawnPoint[0];
             torchController._torchColor = Color.white;
             level._torchController = torchController;
@@ -124,7 +115,7 @@ namespace Example
                 Quaternion rotation = Quaternion.Euler(0f, 0f, angle);
                 GameObject flame = Obj("FireTrap_" + i, ring.transform, rotation * Vector3.up * radius, null, "Traps");
                 flame.transform.localRotation = rotation;
-                Add<AudioSource>(flame).clip = Clip("FireSFX");
+                Common.Audio(flame, "FireSFX");
                 Add<SoundEffectManager>(flame);
                 BoxCollider box = Add<BoxCollider>(flame);
                 box.isTrigger = true;
@@ -147,7 +138,7 @@ namespace Example
         {
             GameObject scarab = Obj(name, null, new Vector3(0f, -100f, 0f));
             Add<SphereCollider>(scarab).isTrigger = true;
-            Add<AudioSource>(scarab).clip = Clip(name + "SFX");
+            Common.Audio(scarab, name + "SFX");
             Add<SoundEffectManager>(scarab);
             Add<PooledScarab>(scarab);
             Add<SpriteRenderer>(Obj("Sprite", scarab.transform));
@@ -160,15 +151,10 @@ namespace Example
         private static void Arena()
         {
             GameObject arena = Obj("Arena");
-            Wall(arena, "Floor", new Vector3(0f, -32f, 0f), new Vector3(80f, 2f, 6f));
-            Wall(arena, "Ceiling", new Vector3(0f, 33f, 0f), new Vector3(80f, 2f, 6f));
-            Wall(arena, "WallLeft", new Vector3(-36f, 0f, 0f), new Vector3(2f, 66f, 6f));
-            Wall(arena, "WallRight", new Vector3(36f, 0f, 0f), new Vector3(2f, 66f, 6f));
-        }
-
-        private static void Wall(GameObject arena, string name, Vector3 position, Vector3 size)
-        {
-            Add<BoxCollider>(Obj(name, arena.transform, position)).size = size;
+            Common.Wall(arena.transform, "Floor", new Vector3(0f, -32f, 0f), new Vector3(80f, 2f, 6f));
+            Common.Wall(arena.transform, "Ceiling", new Vector3(0f, 33f, 0f), new Vector3(80f, 2f, 6f));
+            Common.Wall(arena.transform, "WallLeft", new Vector3(-36f, 0f, 0f), new Vector3(2f, 66f, 6f));
+            Common.Wall(arena.transform, "WallRight", new Vector3(36f, 0f, 0f), new Vector3(2f, 66f, 6f));
         }
     }
 }

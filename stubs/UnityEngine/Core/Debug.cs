@@ -3,18 +3,15 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
         public static bool isDebugBuild { get { return Engine.DebugBuild; } }
 
         public static void Log(object message) { Write(LogType.Log, message, Environment.StackTrace); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, Environment.StackTrace); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, message, Environment.StackTrace); }
-        public static void LogError(object message, Object context) { LogError(message); }
 
         public static void LogException(Exception exception)
         {
@@ -26,9 +23,15 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             string prefix = type == LogType.Log ? "" : type + ": ";
-            Console.WriteLine("[" + Time.time.ToString("0.00").PadLeft(7) + "] " + prefix + text);
+            Print(prefix + text);
             if (type == LogType.Exception) Console.WriteLine(stack);
             Application.Logged(text, stack, type);
+        }
+
+        /// <summary>A console line stamped with the game time, as every log line is.</summary>
+        internal static void Print(string text)
+        {
+            Console.WriteLine("[" + Time.time.ToString("0.00").PadLeft(7) + "] " + text);
         }
     }
 }

@@ -4,9 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -18,9 +16,6 @@ namespace UnityEngine
 
         public static int loadedLevel { get; private set; }
         public static string loadedLevelName { get; private set; } = "";
-        public static int levelCount { get { return Engine.SceneCount; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         /// <summary>The last URL the game opened.</summary>
         public static string LastOpenedURL { get; private set; }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) { return gameObjectRef.CompareTag(tag); }
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(false); }
@@ -28,8 +27,6 @@ namespace UnityEngine
         public Renderer renderer { get { return gameObjectRef.renderer; } }
         public AudioSource audio { get { return gameObjectRef.audio; } }
         public ParticleSystem particleSystem { get { return gameObjectRef.particleSystem; } }
-        public Camera camera { get { return gameObjectRef.camera; } }
-        public Light light { get { return gameObjectRef.light; } }
 
         /// <summary>Called when the component wakes (engine components hook in here).</summary>
         internal virtual void EngineAwake() { }
@@ -71,7 +68,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
     }
 

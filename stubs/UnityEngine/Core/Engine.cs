@@ -31,7 +31,6 @@ namespace UnityEngine
         public static readonly List<string> Exceptions = new List<string>();
 
         public static void RegisterScene(string name, Action build) { scenes.Add(new KeyValuePair<string, Action>(name, build)); }
-        public static int SceneCount { get { return scenes.Count; } }
 
         /// <summary>Clears the world, time, input and every module's static state (scenes stay registered).</summary>
         public static void Reset()

@@ -5,10 +5,8 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Space, Escape, Return, Backspace,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        LeftArrow, RightArrow, UpArrow, DownArrow, Mouse0
+        Space, Escape,
+        Alpha1, Alpha2, Alpha3, Alpha4, Alpha5
     }
 
     public static class Input
@@ -20,13 +18,10 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return _mouse; } }
 
-        public static bool GetMouseButton(int button) { return button == 0 && _button; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && _button && !_wasButton; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !_button && _wasButton; }
 
         public static bool GetKeyDown(KeyCode key) { return _keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return _keysDown.Contains(key); }
-        public static bool anyKeyDown { get { return _keysDown.Count > 0; } }
 
         /// <summary>Host: where the mouse is and whether button 0 is held, from the next frame on.</summary>
         public static void SetMouse(Vector3 position, bool pressed) { _nextMouse = position; _nextButton = pressed; }
@@ -57,6 +52,5 @@ namespace UnityEngine
     {
         public static int width = 800;
         public static int height = 480;
-        public static float dpi = 160f;
     }
 }

@@ -51,11 +51,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.dontDestroy = true;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, null);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Clone(original, position, rotation);

@@ -36,33 +36,10 @@ namespace UnityEngine
             center = min + extents;
         }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
-        }
-
         public bool Intersects(Bounds other)
         {
             Vector3 lo = min, hi = max, olo = other.min, ohi = other.max;
             return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-        }
-
-        public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-
-        public void Encapsulate(Bounds other)
-        {
-            Encapsulate(other.min);
-            Encapsulate(other.max);
-        }
-
-        // The point of the box nearest to point (point itself when inside).
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y),
-                Mathf.Clamp(point.z, lo.z, hi.z));
         }
 
         public override string ToString()

@@ -146,25 +146,6 @@ namespace UnityEngine
                 a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
 
-        // Spherical interpolation along the shorter way; t clamped to [0, 1].
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float dot = Dot(a, b);
-            if (dot < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f) return Lerp(a, b, t);
-            double theta = Math.Acos(dot);
-            double sin = Math.Sin(theta);
-            float wa = (float)(Math.Sin((1 - t) * theta) / sin);
-            float wb = (float)(Math.Sin(t * theta) / sin);
-            return Normalized(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb,
-                a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-
         static Quaternion Normalized(Quaternion q)
         {
             float n = Mathf.Sqrt(Dot(q, q));
@@ -191,9 +172,6 @@ namespace UnityEngine
                 2f * (xy + wz) * v.x + (1f - 2f * (xx + zz)) * v.y + 2f * (yz - wx) * v.z,
                 2f * (xz - wy) * v.x + 2f * (yz + wx) * v.y + (1f - 2f * (xx + yy)) * v.z);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
         public override bool Equals(object other)
         {

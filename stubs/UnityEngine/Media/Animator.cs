@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: records parameters, the last trigger and the current state (a trigger or Play names it).
+// Stand-in for Unity's Animator: records parameters and the current state (a trigger or Play names it).
 using System;
 using System.Collections.Generic;
 
@@ -12,54 +12,26 @@ namespace UnityEngine
 
         [NonSerialized] private string _state;
         [NonSerialized] private float _normalizedTime;
-        [NonSerialized] private string _lastTrigger;
         [NonSerialized] private Dictionary<string, object> _parameters;
 
-        private static readonly Dictionary<int, string> s_HashNames = new Dictionary<int, string>();
-
         public string currentState { get { return _state ?? entryState; } }
-        public string lastTrigger { get { return _lastTrigger; } }
 
         private Dictionary<string, object> Parameters
         {
             get { return _parameters ?? (_parameters = new Dictionary<string, object>()); }
         }
 
-        public static int StringToHash(string name)
-        {
-            // FNV-1a: the same number for the same name in every run.
-            uint hash = 2166136261;
-            foreach (char c in name) hash = (hash ^ c) * 16777619;
-            s_HashNames[(int)hash] = name;   // a memo of a pure function: kept across resets
-            return (int)hash;
-        }
-
         public void SetTrigger(string name)
         {
-            _lastTrigger = name;
             Play(name);
         }
 
         public void SetBool(string name, bool value) { Parameters[name] = value; }
-        public void SetFloat(string name, float value) { Parameters[name] = value; }
-        public void SetInteger(string name, int value) { Parameters[name] = value; }
 
         public bool GetBool(string name)
         {
             object value;
             return Parameters.TryGetValue(name, out value) && value is bool b && b;
-        }
-
-        public float GetFloat(string name)
-        {
-            object value;
-            return Parameters.TryGetValue(name, out value) && value is float f ? f : 0f;
-        }
-
-        public int GetInteger(string name)
-        {
-            object value;
-            return Parameters.TryGetValue(name, out value) && value is int i ? i : 0;
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -72,7 +44,7 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             string name = currentState;
-            if (stateNameHash != 0 && !s_HashNames.TryGetValue(stateNameHash, out name)) name = stateNameHash.ToString();
+            if (stateNameHash != 0) name = stateNameHash.ToString();
             Play(name, layer, normalizedTime);
         }
 
@@ -90,7 +62,6 @@ namespace UnityEngine
         internal AnimatorStateInfo(string name, float normalizedTime) { _name = name; _normalizedTime = normalizedTime; }
 
         public float normalizedTime { get { return _normalizedTime; } }
-        public int nameHash { get { return Animator.StringToHash(_name ?? ""); } }
 
         public bool IsName(string name) { return name == _name || name == "Base Layer." + _name; }
     }

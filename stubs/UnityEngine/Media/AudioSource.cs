@@ -9,7 +9,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public int priority = 128;
         public float spread;
@@ -19,11 +18,8 @@ namespace UnityEngine
         [SerializeField] private float _volume = 1f;
 
         [NonSerialized] private bool _playing;
-        [NonSerialized] private bool _paused;
         [NonSerialized] private float _startTime;     // Time.time when playback starts (later for PlayDelayed)
-        [NonSerialized] private float _pausedElapsed;
         [NonSerialized] private float _oneShotEnd;
-        [NonSerialized] private AudioClip _lastOneShot;
 
         // Sources enabled with playOnAwake this frame: they play at the next frame unless a script
         // turned playOnAwake off in its Awake (SoundEffectsManager does).
@@ -37,14 +33,11 @@ namespace UnityEngine
 
         public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
 
-        /// <summary>The clip last given to PlayOneShot.</summary>
-        public AudioClip lastOneShot { get { return _lastOneShot; } }
-
-        private float Elapsed { get { return _paused ? _pausedElapsed : Time.time - _startTime; } }
+        private float Elapsed { get { return Time.time - _startTime; } }
 
         private float Duration { get { return pitch == 0f ? float.PositiveInfinity : clip.length / Math.Abs(pitch); } }
 
-        private bool ClipPlaying { get { return _playing && !_paused && clip != null && (loop || Elapsed < Duration); } }
+        private bool ClipPlaying { get { return _playing && clip != null && (loop || Elapsed < Duration); } }
 
         public bool isPlaying { get { return ClipPlaying || Time.time < _oneShotEnd; } }
 
@@ -63,7 +56,6 @@ namespace UnityEngine
         public void PlayDelayed(float delay)
         {
             _playing = clip != null;
-            _paused = false;
             _startTime = Time.time + delay;
         }
 
@@ -72,7 +64,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null) { Debug.LogError("PlayOneShot was called with a null AudioClip."); return; }
-            _lastOneShot = clip;
             float end = Time.time + (pitch == 0f ? float.PositiveInfinity : clip.length / Math.Abs(pitch));
             _oneShotEnd = Math.Max(_oneShotEnd, end);
         }
@@ -80,15 +71,7 @@ namespace UnityEngine
         public void Stop()
         {
             _playing = false;
-            _paused = false;
             _oneShotEnd = 0f;
-        }
-
-        public void Pause()
-        {
-            if (!ClipPlaying) return;
-            _pausedElapsed = Elapsed;
-            _paused = true;
         }
 
         internal override void EngineEnable()

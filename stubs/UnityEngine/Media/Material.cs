@@ -31,10 +31,5 @@ namespace UnityEngine
             _floats.TryGetValue(propertyName, out value);
             return value;
         }
-
-        public bool HasProperty(string propertyName)
-        {
-            return propertyName == "_Color" || propertyName == "_MainTex" || _floats.ContainsKey(propertyName);
-        }
     }
 }

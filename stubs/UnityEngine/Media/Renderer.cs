@@ -8,7 +8,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
 
         [NonSerialized] private Material _instance;
 

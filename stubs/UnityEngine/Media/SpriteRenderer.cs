@@ -1,9 +1,8 @@
-// Stand-in for Unity's SpriteRenderer: records the sprite and tint.
+// Stand-in for Unity's SpriteRenderer: records the tint.
 namespace UnityEngine
 {
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 }

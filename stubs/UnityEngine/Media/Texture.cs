@@ -1,15 +1,7 @@
-// Stand-in for Unity's Texture and Texture2D: blank placeholder images with a size.
+// Stand-in for Unity's Texture and Texture2D: blank placeholder images.
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-        public int width;
-        public int height;
-    }
+    public class Texture : Object { }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
+    public class Texture2D : Texture { }
 }

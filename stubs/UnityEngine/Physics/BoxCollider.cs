@@ -35,10 +35,9 @@ namespace UnityEngine
         }
 
         // Slab test against the world box.
-        internal override bool RaycastShape(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal override bool RaycastShape(Vector3 origin, Vector3 direction, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             Vector3 c = WorldCenter;
             Vector3 e = WorldExtents;
             float[] o = { origin.x - c.x, origin.y - c.y, origin.z - c.z };
@@ -66,10 +65,7 @@ namespace UnityEngine
             }
             if (axis < 0 || tMin < 0f)
                 return false;
-            float[] n = new float[3];
-            n[axis] = d[axis] > 0f ? -1f : 1f;
             distance = tMin;
-            normal = new Vector3(n[0], n[1], n[2]);
             return true;
         }
     }

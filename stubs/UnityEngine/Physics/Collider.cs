@@ -39,10 +39,9 @@ namespace UnityEngine
         }
 
         // Distance along a unit-length ray to the surface; a ray starting inside does not hit.
-        internal virtual bool RaycastShape(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal virtual bool RaycastShape(Vector3 origin, Vector3 direction, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             return false;
         }
     }

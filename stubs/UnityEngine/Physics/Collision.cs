@@ -6,22 +6,16 @@ namespace UnityEngine
         private readonly Collider m_Collider;
         private readonly Rigidbody m_Rigidbody;
         private readonly ContactPoint[] m_Contacts;
-        private readonly Vector3 m_RelativeVelocity;
 
-        internal Collision(Collider other, Rigidbody otherBody, ContactPoint[] contacts, Vector3 relativeVelocity)
+        internal Collision(Collider other, Rigidbody otherBody, ContactPoint[] contacts)
         {
             m_Collider = other;
             m_Rigidbody = otherBody;
             m_Contacts = contacts;
-            m_RelativeVelocity = relativeVelocity;
         }
 
-        public Collider collider { get { return m_Collider; } }
         public Rigidbody rigidbody { get { return m_Rigidbody; } }
         public ContactPoint[] contacts { get { return m_Contacts; } }
-
-        // The other side's velocity minus this side's.
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 
         // As in Unity: the other rigidbody's object when it has one, else the other collider's.
         public GameObject gameObject

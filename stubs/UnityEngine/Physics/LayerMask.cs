@@ -35,24 +35,6 @@ namespace UnityEngine
             return Array.IndexOf(Names, layerName);
         }
 
-        // "" for an unnamed or out-of-range layer.
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < Names.Length ? Names[layer] : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer >= 0)
-                    mask |= 1 << layer;
-            }
-            return mask;
-        }
-
         // Used when no TagManager.asset is found.
         private static readonly string[] BuiltIn =
         {

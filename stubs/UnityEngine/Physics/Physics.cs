@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         private static readonly Vector3 DefaultGravity = new Vector3(0f, -9.81f, 0f);
         public static Vector3 gravity = DefaultGravity;
@@ -89,12 +88,6 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
@@ -104,17 +97,6 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(ray.origin, ray.direction, maxDistance, layerMask).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Cast(origin, direction, maxDistance, layerMask).ToArray();
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Linecast(start, end, out hit, layerMask);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
@@ -154,9 +136,8 @@ namespace UnityEngine
                 if (!c.enabled || !InMask(c, layerMask))
                     continue;
                 float t;
-                Vector3 normal;
-                if (c.RaycastShape(origin, direction, out t, out normal) && t <= maxDistance)
-                    hits.Add(new RaycastHit(c, origin + direction * t, normal, t));
+                if (c.RaycastShape(origin, direction, out t) && t <= maxDistance)
+                    hits.Add(new RaycastHit(c, origin + direction * t, t));
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;

@@ -13,8 +13,7 @@ namespace UnityEngine
             public Collider a, b;
             public Rigidbody bodyA, bodyB;
             public bool trigger;
-            public Vector3 point, normal;   // normal points from b toward a
-            public Vector3 velocityA, velocityB;
+            public Vector3 point;
         }
 
         private struct Entry
@@ -98,9 +97,7 @@ namespace UnityEngine
                     {
                         a = a.collider, b = b.collider, bodyA = a.body, bodyB = b.body,
                         trigger = a.collider.isTrigger || b.collider.isTrigger,
-                        point = point, normal = normal,
-                        velocityA = a.body != null ? a.body.velocity : Vector3.zero,
-                        velocityB = b.body != null ? b.body.velocity : Vector3.zero
+                        point = point
                     };
                     now[key] = contact;
                     enters.Add(contact);
@@ -174,8 +171,8 @@ namespace UnityEngine
                 Send(c.b, c.bodyB, "OnTriggerEnter", c.a);
                 return;
             }
-            var toA = new Collision(c.b, c.bodyB, new[] { new ContactPoint(c.point, c.normal, c.a, c.b) }, c.velocityB - c.velocityA);
-            var toB = new Collision(c.a, c.bodyA, new[] { new ContactPoint(c.point, c.normal * -1f, c.b, c.a) }, c.velocityA - c.velocityB);
+            var toA = new Collision(c.b, c.bodyB, new[] { new ContactPoint(c.point, c.b) });
+            var toB = new Collision(c.a, c.bodyA, new[] { new ContactPoint(c.point, c.a) });
             Send(c.a, c.bodyA, "OnCollisionEnter", toA);
             Send(c.b, c.bodyB, "OnCollisionEnter", toB);
         }
@@ -188,8 +185,8 @@ namespace UnityEngine
                 Send(c.b, c.bodyB, "OnTriggerExit", c.a);
                 return;
             }
-            Send(c.a, c.bodyA, "OnCollisionExit", new Collision(c.b, c.bodyB, new ContactPoint[0], Vector3.zero));
-            Send(c.b, c.bodyB, "OnCollisionExit", new Collision(c.a, c.bodyA, new ContactPoint[0], Vector3.zero));
+            Send(c.a, c.bodyA, "OnCollisionExit", new Collision(c.b, c.bodyB, new ContactPoint[0]));
+            Send(c.b, c.bodyB, "OnCollisionExit", new Collision(c.a, c.bodyA, new ContactPoint[0]));
         }
 
         // To the collider's object and, if different, its rigidbody's object.

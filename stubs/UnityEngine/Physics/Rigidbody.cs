@@ -90,11 +90,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddRelativeTorque(Vector3 torque)
-        {
-            AddTorque(transform.rotation * torque, ForceMode.Force);
-        }
-
         public void AddRelativeTorque(Vector3 torque, ForceMode mode)
         {
             AddTorque(transform.rotation * torque, mode);
@@ -136,11 +131,6 @@ namespace UnityEngine
         public void WakeUp()
         {
             m_Sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return m_Sleeping;
         }
 
         // Moved by the simulation (and by contacts and joints).

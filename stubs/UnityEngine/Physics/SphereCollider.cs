@@ -27,10 +27,9 @@ namespace UnityEngine
             extents = new Vector3(r, r, r);
         }
 
-        internal override bool RaycastShape(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal override bool RaycastShape(Vector3 origin, Vector3 direction, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             Vector3 c = WorldCenter;
             float r = WorldRadius;
             Vector3 m = origin - c;
@@ -43,7 +42,6 @@ namespace UnityEngine
             if (t < 0f)
                 return false;
             distance = t;
-            normal = (origin + direction * t - c) / Mathf.Max(r, 1e-6f);
             return true;
         }
     }

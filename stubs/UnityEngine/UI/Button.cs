@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Selectable and Button (onClick; Press() lets the host click it).
+// Stand-in for Unity's UnityEngine.UI.Selectable and Button (onClick).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -7,7 +7,6 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour
     {
-        public bool interactable = true;
         /// <summary>When unset, the Graphic on the same object (as Unity's Inspector fills it in).</summary>
         public Graphic targetGraphic;
 
@@ -28,14 +27,6 @@ namespace UnityEngine.UI
         {
             get { return _onClick ?? (_onClick = new ButtonClickedEvent()); }
             set { _onClick = value; }
-        }
-
-        /// <summary>For the host: a click. Invokes onClick if the button is active, enabled and interactable; says whether it did.</summary>
-        public bool Press()
-        {
-            if (!IsActive() || !interactable) return false;
-            onClick.Invoke();
-            return true;
         }
     }
 }

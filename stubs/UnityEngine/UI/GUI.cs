@@ -7,33 +7,25 @@ namespace UnityEngine
     {
         private static List<string> s_Queued = new List<string>();   // clicks for the next frame
         private static List<string> s_Clicks = new List<string>();   // clicks for this frame's OnGUI pass
-        private static List<string> s_Drawn = new List<string>();
-        private static List<string> s_DrawnLastFrame = new List<string>();
 
         static GUI()
         {
             Engine.OnFrame += NextFrame;
-            Engine.OnReset += () => { s_Queued.Clear(); s_Clicks.Clear(); s_Drawn.Clear(); s_DrawnLastFrame.Clear(); };
+            Engine.OnReset += () => { s_Queued.Clear(); s_Clicks.Clear(); };
         }
 
         /// <summary>For the host: clicks the GUI button with this label in the next frame's OnGUI pass.</summary>
         public static void QueueClick(string label) { s_Queued.Add(label); }
 
-        /// <summary>For the host: the labels of the GUI buttons drawn in the last full frame.</summary>
-        public static IList<string> LabelsDrawnLastFrame { get { return s_DrawnLastFrame.AsReadOnly(); } }
-
         public static bool Button(Rect position, string text) { return Pressed(text); }
 
         internal static bool Pressed(string text)
         {
-            s_Drawn.Add(text);
             return s_Clicks.Remove(text);
         }
 
         private static void NextFrame()
         {
-            s_DrawnLastFrame = s_Drawn;
-            s_Drawn = new List<string>();
             s_Clicks = s_Queued;
             s_Queued = new List<string>();
         }

@@ -16,7 +16,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { if (call != null) listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
         /// <summary>Calls the listeners added so far, in order (listeners added during the call wait for the next one).</summary>
         public void Invoke()

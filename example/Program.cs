@@ -60,7 +60,7 @@ namespace Example
                 case "drag": Host.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
                 case "tapobj": { Vector3 p = Host.ScreenOf(w[1]); Host.Tap(p.x, p.y); break; }
                 case "dragobj": { Vector3 p = Host.ScreenOf(w[1]); Host.Drag(p.x, p.y, p.x + F(w[2]), p.y + F(w[3])); break; }
-                case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+                case "key": if (Enum.TryParse(w[1], out KeyCode k)) Host.Key(k); else Debug.Log("host: no key " + w[1]); break;
                 case "appause": Host.AppPause(true); break;
                 case "apresume": Host.AppPause(false); break;
                 case "gui": Host.Gui(string.Join(" ", w, 1, w.Length - 1)); break;

@@ -84,11 +84,12 @@ public abstract class ActivatableObject : MonoBehaviour
     }
 
     /// <summary>
-    /// At most one timer runs at a time; the flags decide what it does once the delay has passed.
+    /// At most one live timer runs at a time; a new one starts beside a cancelled one. The flags
+    /// decide what each does once the delay has passed.
     /// </summary>
     protected IEnumerator DeactivateTimer()
     {
-        if (_deactivationInProgress)
+        if (_deactivationInProgress && !_cancelDeactivation)
         {
             yield break;
         }

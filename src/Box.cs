@@ -105,6 +105,7 @@ public class Box : MonoBehaviour {
         _cachedRigidbody.velocity = Vector3.zero;
         _cachedRigidbody.angularVelocity = Vector3.zero;
         disabling = false;
+        _cachedRenderer.material.SetFloat("_Alpha", 1);
         _cachedRenderer.material.shader = _diffuse;
     }
 

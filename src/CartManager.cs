@@ -34,6 +34,8 @@ public class CartManager : MonoBehaviour {
 	
 	public void StopSpawning() {
 		StopAllCoroutines();
+		// The cooldown that would have reset this is stopped too.
+		isAvailable = true;
 	}
 	
 	public void SetProbability(Probability newProbability) {

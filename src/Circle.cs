@@ -45,9 +45,9 @@ public class Circle : MonoBehaviour
 			float pointY = center.y + radius * Mathf.Sin(angle);
 			Vector2 localPosition = new Vector2(pointX, pointY);
 
-			// Positions lie in the XY plane; they are passed as world coordinates before
-			// parenting, so they only match local offsets when this object sits at the origin.
-			GameObject spot = (GameObject)Instantiate(_prefabAtPoint, localPosition, quaternion);
+			// Positions lie in this object's local XY plane and are turned into world
+			// coordinates, so the ring sits around this object wherever it is.
+			GameObject spot = (GameObject)Instantiate(_prefabAtPoint, thisTransform.TransformPoint(localPosition), quaternion);
 			spot.transform.SetParent(thisTransform);
         }
     }

@@ -49,8 +49,12 @@ public class EnemyHitPoints : MonoBehaviour
 
 	public void Kill()
 	{
-		// Each call starts a new coroutine, so calling Kill twice runs the death sequence twice;
-		// only the scarab drop is limited to once.
+		// A dead enemy is not killed again, so two hits in one frame run the death sequence once.
+		if (!IsAlive)
+		{
+			return;
+		}
+
 		StartCoroutine(KillCoroutine());
 	}
 
@@ -140,15 +144,14 @@ public class EnemyHitPoints : MonoBehaviour
 			rendererCmp.enabled = true;
 		}
 
-		// Only colliders on this object are re-enabled, while the death sequence disabled those on
-		// children too.
-		Collider[] colliders = GetComponents<Collider>();
+		// Colliders on children are re-enabled too, as the death sequence disabled them all.
+		Collider[] colliders = GetComponentsInChildren<Collider>();
 		foreach (Collider col in colliders)
 		{
 			col.enabled = true;
 		}
 
-		rigidbody.isKinematic = true;
+		rigidbody.isKinematic = false;
 		IsAlive = true;
 	}
 

@@ -31,8 +31,10 @@ public class FallinBoulderScript : MonoBehaviour
 		}
 		else
 		{
-			// Stopping only clears the flag, and the loop ends after its current wait.
+			// Stopping clears the flag and ends the loop at once, so enabling again starts a single
+			// new loop.
 			_isActive = false;
+			StopAllCoroutines();
 		}
 	}
 

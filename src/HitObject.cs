@@ -275,8 +275,16 @@ public class HitObject : MonoBehaviour
                 break;
             }
 
-            CheckEnemyHit(obj);
-            CheckPlayerHit(obj);
+            // The player is checked as a player, anything else as an enemy or other target, so
+            // each contact plays the effect once.
+            if (obj.layer == LayerMask.NameToLayer("Player"))
+            {
+                CheckPlayerHit(obj);
+            }
+            else
+            {
+                CheckEnemyHit(obj);
+            }
         }
         
     }

@@ -67,8 +67,7 @@ public class PooledScarab : MonoBehaviour {
 
         _trigger.enabled = true;
 
-        // The coroutine is kept in a field, but nothing shown stops it, so a collected scarab can
-        // still fire OnScarabMissed later.
+        // The coroutine is kept in a field so that collecting the scarab stops it.
         _timeoutCoroutine = TimeoutCoroutine(timeout);
         StartCoroutine(_timeoutCoroutine);
     }
@@ -125,9 +124,7 @@ public class PooledScarab : MonoBehaviour {
         while (elapsedTime < duration)
         {
             elapsedTime += Time.deltaTime;
-            // The lerp uses elapsedTime directly rather than elapsedTime / duration, so alpha
-            // reaches 1 after one second even though the loop runs for the full duration.
-            float val = Mathf.Lerp(0.0f, 1.0f, elapsedTime);
+            float val = Mathf.Lerp(0.0f, 1.0f, elapsedTime / duration);
             _sprite.color = new Color(_sprite.color.r, _sprite.color.g, _sprite.color.b, val);
             yield return null;
         }
@@ -155,6 +152,10 @@ public class PooledScarab : MonoBehaviour {
 			// Turning off the trigger first stops a second overlap from counting the same scarab
 			// twice.
 			_trigger.enabled = false;
+			if (_timeoutCoroutine != null)
+			{
+				StopCoroutine(_timeoutCoroutine);
+			}
 			_player = GameManager.Instance.PlayerTransform;
             if (OnScarabCollected != null)
             {

@@ -11,8 +11,8 @@ public class GravityWell : ActivatableObject
     public List<Rigidbody> _objectsInGravityWell;
 
     /// <summary>
-    /// -1 accepts every layer, and the rigidbody and isTrigger tests in the trigger handlers are
-    /// then skipped as well.
+    /// -1 accepts every layer; the rigidbody and isTrigger tests in the trigger handlers still
+    /// apply.
     /// </summary>
     public LayerMask _activeOn = -1;
     public float _force = 5.0f;
@@ -111,15 +111,18 @@ public class GravityWell : ActivatableObject
             ps.emissionRate = emissionRate;
         }
 
-        // Reapplies the current state on every enable. On the first enable the list is empty, so
-        // only the particles change.
-        if (IsActivated)
+        // Reapplies the current state to the particles on every enable. The listed bodies keep
+        // the effect they already have, so it is neither added twice nor undone unapplied.
+        foreach (ParticleSystem ps in _wellParticles)
         {
-            ActivateNow();
-        }
-        else
-        {
-            DeactivateNow();
+            if (IsActivated)
+            {
+                ps.Play(true);
+            }
+            else
+            {
+                ps.Stop(true);
+            }
         }
     }
 
@@ -130,9 +133,9 @@ public class GravityWell : ActivatableObject
 		// if is on one of the layers
 		// have a rigidbody
         // and not a trigger
-		if ((_activeOn == -1 || ((bitMask & _activeOn) != 0 
+		if ((_activeOn == -1 || (bitMask & _activeOn) != 0) 
             && other.rigidbody != null &&
-            !other.isTrigger)))
+            !other.isTrigger)
 		{ 
             // if the rb is already in the well do nothing
             if (_objectsInGravityWell.Find(rb => rb == other.rigidbody) != null)
@@ -156,9 +159,9 @@ public class GravityWell : ActivatableObject
 		// if is on one of the layers
 		// have a rigidbody
         // and not a trigger
-		if ((_activeOn == -1 || ((bitMask & _activeOn) != 0 
+		if ((_activeOn == -1 || (bitMask & _activeOn) != 0) 
             && other.rigidbody != null &&
-            !other.isTrigger)))
+            !other.isTrigger)
 		{
             // if the rb is not already in the well do nothing
             if (_objectsInGravityWell.Find(rb => rb == other.rigidbody) == null)

@@ -255,6 +255,14 @@ namespace Tests
             Assert.Equal(9, roundChanges);
             Assert.NotEqual(crystalColour, crystal.color);
             Assert.NotNull(GameObject.Find("Boulder(Clone)"));
+            // Switched off and on again, the trap drops from one loop: one boulder now, the next 3 s later.
+            Func<GameObject[]> boulders = () => UnityEngine.Object.FindObjectsOfType<Rigidbody>().Where(r => r.name == "Boulder(Clone)").Select(r => r.gameObject).ToArray();
+            GameObject[] before = boulders();
+            FallinBoulderScript trap = UnityEngine.Object.FindObjectOfType<FallinBoulderScript>();
+            trap.EnableTrap(false, false);
+            trap.EnableTrap(true, false);
+            Run(2.5f);
+            Assert.Single(boulders().Except(before));
             Assert.Empty(Engine.Exceptions);
         }
     }

@@ -82,6 +82,15 @@ namespace Tests
             Host.Run(0.6f);
             Assert.False(Burning(trap));
             Assert.Equal(new[] { 1, 1 }, new[] { on, off });
+            // Switched off at once and on again, it still goes out a delay after the new start.
+            trap.Activate();
+            trap.DeactivateImmediate();
+            Host.Run(0.5f);
+            trap.Activate();
+            Host.Run(0.6f);
+            Assert.True(Burning(trap));
+            Host.Run(0.5f);
+            Assert.False(Burning(trap));
 
             World(() => trap = FireTrap(true));
             Host.Run(0.5f);
@@ -229,7 +238,9 @@ namespace Tests
                     GameObject go = Obj(name, null, new Vector3(0f, 0f, 0f), null, "Enemies");
                     Add<SphereCollider>(go);
                     Add<Rigidbody>(go).useGravity = false;
-                    Add<MeshRenderer>(Obj("Mesh", go.transform));
+                    GameObject mesh = Obj("Mesh", go.transform);
+                    Add<MeshRenderer>(mesh);
+                    Add<BoxCollider>(mesh);
                     EnemyHitPoints hp = Add<EnemyHitPoints>(go);
                     hp._startingHitPoints = 2;
                     hp._killEffect = Particles("Death", go.transform, false);
@@ -240,11 +251,15 @@ namespace Tests
                 }
             }, true);
             enemy.GivesScore = true;
+            int deaths = 0;
+            enemy.OnEnemyDeath += () => deaths++;
             plain.HitFor(2);
             enemy.Hit();
             Assert.True(enemy.IsAlive);
             enemy.Hit();
+            enemy.Hit();                                               // a hit on the dead enemy kills it no more
             Assert.False(enemy.IsAlive);
+            Assert.Equal(1, deaths);
             Assert.False(enemy.collider.enabled);
             Host.Run(0.6f);
             Assert.False(enemy.GetComponentInChildren<MeshRenderer>().enabled);
@@ -256,6 +271,9 @@ namespace Tests
             Assert.True(UnityEngine.Object.FindObjectOfType<ScarabSpawner>() == null);
             Host.Run(1.5f);
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<ScarabFollowPlayer>());
+            enemy.Respawn();
+            Assert.False(enemy.rigidbody.isKinematic);
+            Assert.All(enemy.GetComponentsInChildren<Collider>(), c => Assert.True(c.enabled));
             Assert.Empty(Engine.Exceptions);
         }
 

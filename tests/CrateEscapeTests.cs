@@ -107,6 +107,13 @@ namespace Tests
                 }
             }
             Assert.Equal(new HashSet<int> { 3, 5 }, sizes);
+            // Stopped during the cooldown and started again, the carts come again.
+            while (Carts.isAvailable) Host.Frame();
+            int carts = Object.FindObjectsOfType<Cart>().Length;
+            Carts.StopSpawning();
+            Carts.StartSpawning(0f);
+            Run(0.1f);
+            Assert.Equal(carts + 1, Object.FindObjectsOfType<Cart>().Length);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -65,7 +65,7 @@ namespace Tests
                 GameObject go = Obj("Crystals");
                 crystals = Add<CrystalController>(go);
                 crystals._crystals = new Renderer[] { Add<MeshRenderer>(Obj("A", go.transform)), Add<MeshRenderer>(Obj("B", go.transform)) };
-                circle = Add<Circle>(Obj("Ring"));
+                circle = Add<Circle>(Obj("Ring", null, new Vector3(5f, 1f, 0f)));
                 Obj("Old", circle.transform);
                 circle._points = 4;
                 circle._radius = 2f;
@@ -88,7 +88,7 @@ namespace Tests
             Assert.Equal(4, circle.transform.childCount);
             Assert.True(GameObject.Find("Old") == null);
             float r = Mathf.Sqrt(2f);
-            Assert.True(Vector3.Distance(new Vector3(-r, r, 0f), circle.transform.GetChild(1).position) < 1e-4f);
+            Assert.True(Vector3.Distance(new Vector3(5f - r, 1f + r, 0f), circle.transform.GetChild(1).position) < 1e-4f);
             Assert.Equal(90f, circle.transform.GetChild(3).eulerAngles.z, 3);
             Assert.Empty(Engine.Exceptions);
         }

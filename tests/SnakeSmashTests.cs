@@ -93,6 +93,19 @@ namespace Tests
             Assert.InRange(phero.position.x, 31f, 39f);
             Assert.True(phero.position.y > 25f, "pulled up the well: " + phero.position);
             Assert.False(phero.useGravity);
+            // Switching the well off and on leaves the drag it gave; with every layer, trigger colliders stay out.
+            GravityWell well = GameObject.Find("Well2").GetComponentInChildren<GravityWell>();
+            float drag = phero.drag;
+            well.enabled = false;
+            well.enabled = true;
+            Assert.Equal(drag, phero.drag);
+            well._activeOn = -1;
+            GameObject sensor = new GameObject("Sensor");
+            sensor.AddComponent<SphereCollider>().isTrigger = true;
+            sensor.AddComponent<Rigidbody>().isKinematic = true;
+            sensor.transform.position = well.transform.position;
+            Run(0.1f);
+            Assert.DoesNotContain(sensor.rigidbody, well._objectsInGravityWell);
 
             GravityWellCreature rising = null;
             Until(() => (rising = UnityEngine.Object.FindObjectOfType<GravityWellCreature>()) != null, 6f);

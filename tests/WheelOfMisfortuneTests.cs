@@ -185,6 +185,11 @@ namespace Tests
             Assert.False(level._UI.Combo._modifierGroup.gameObject.activeInHierarchy);
             Assert.DoesNotContain(bonus, s => s.gameObject.activeSelf);
             Assert.Equal(1, Open(level._innerFiretrap));
+            // Collected just before its timeout, the scarab is not missed as well.
+            scarab.RespawnAt(phero.transform.position + new Vector3(3f, 0f, 0f), 0.2f);
+            FlyThrough(new[] { scarab });
+            Run(1f);
+            Assert.Equal(new[] { 2, 1 }, new[] { special.totalSpecialScarabsCollected, special.totalSpecialScarabsMissed });
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -196,8 +201,15 @@ namespace Tests
             Assert.True(Host.Click("Start"));
             Run(0.1f);
             Transform spike = level._bigWheel.GetComponentsInChildren<HitObject>().OrderBy(h => h.transform.position.y).First().transform;
+            int playerHits = 0, otherHits = 0;
+            foreach (HitObject h in level._bigWheel.GetComponentsInChildren<HitObject>())
+            {
+                h.OnHitPlayer += (o, p) => playerHits++;
+                h.OnHitOther += (o, g) => otherHits++;
+            }
             SlingshotAt(spike.position);
             Run(1f);
+            Assert.Equal(new[] { 1, 0 }, new[] { playerHits, otherHits });
 
             string[] spikes = { "SpikesNorth", "SpikesEast", "SpikesSouth", "SpikesWest" };
             Assert.Single(GameAnalytics.Events, e => spikes.Any(s => e == "design WOM:Stat:Died:" + s));

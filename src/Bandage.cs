@@ -92,10 +92,11 @@ public class Bandage : MonoBehaviour {
 
 		Camera cam = GameManager.Instance.MainGameCamera;
 		Transform cameraTransform = cam.transform;
-		// The point has the camera's x and y at z = 0, so the distance is the camera's depth. The
-		// tap ray is projected onto the z = 0 play plane.
+		// The point has the camera's x and y at z = 0. The tap ray is followed to where it crosses
+		// that z = 0 play plane.
 		Vector3 playerPosition = new Vector3(cameraTransform.position.x, cameraTransform.position.y, 0);
-		Vector3 worldPoint = cam.ScreenPointToRay(tapPosition).GetPoint(Vector3.Distance(cameraTransform.position, playerPosition));
+		Ray tapRay = cam.ScreenPointToRay(tapPosition);
+		Vector3 worldPoint = tapRay.GetPoint((playerPosition.z - tapRay.origin.z) / tapRay.direction.z);
 		worldPoint.z = 0;
 		ParticleSystem tapEffect = Instantiate(_bandageTouchEffect, worldPoint, Quaternion.identity) as ParticleSystem;
 		tapEffect.Play();
@@ -256,7 +257,8 @@ public class Bandage : MonoBehaviour {
 		if (_endSpringJoint != null)
 		{
 			_endSpringJoint.connectedAnchor = _playerBandagePoint.position;
-			_endSpringJoint.spring = _detachedSpringJointSpring * _stateWithdrawingSpringModifier;
+			// A detached band keeps the stiffer spring that Detach gave it.
+			_endSpringJoint.spring = _detachedSpringJointSpring * (CurrentBandageState == BandageState.Detached ? _stateDetachedSpringModifier : _stateWithdrawingSpringModifier);
 		}
 		_endPoint.collider.enabled = false;
 		if (distanceBetweenBandagePoints < _maxDistance/2)
@@ -401,9 +403,12 @@ public class Bandage : MonoBehaviour {
 
 	private void OnBandageHitEnemy(HitObject hitObject, EnemyHitPoints enemy)
 	{
-		// Detach only reconfigures an existing spring, so one is created first in case the band
-		// was still Shooting.
-		CreateSpringJoint();
+		// Detach only reconfigures an existing spring, so one is created first if the band was
+		// still Shooting and has none.
+		if (_endSpringJoint == null)
+		{
+			CreateSpringJoint();
+		}
 		Detach();
 	}
 	#endregion

@@ -35,10 +35,11 @@ public class BandageCutter : MonoBehaviour {
     {
 
         Vector3 playerPosition = new Vector3(_mainCameraTransform.position.x, _mainCameraTransform.position.y, 0);
-        float distanceFromCamToPlayer = Vector3.Distance(_mainCameraTransform.position, playerPosition);
-        Vector3 worldPoint1 = _mainCamera.ScreenPointToRay(flickStart).GetPoint(distanceFromCamToPlayer);
+        Ray ray1 = _mainCamera.ScreenPointToRay(flickStart);
+        Vector3 worldPoint1 = ray1.GetPoint((playerPosition.z - ray1.origin.z) / ray1.direction.z);
         worldPoint1.z = 0;
-        Vector3 worldPoint2 = _mainCamera.ScreenPointToRay(flickEnd).GetPoint(distanceFromCamToPlayer);
+        Ray ray2 = _mainCamera.ScreenPointToRay(flickEnd);
+        Vector3 worldPoint2 = ray2.GetPoint((playerPosition.z - ray2.origin.z) / ray2.direction.z);
         worldPoint2.z = 0;
         // Iterates over a copy, because Detach removes entries from the attached list during the
         // loop.

@@ -177,13 +177,18 @@ public class BandageManager : MonoBehaviour {
 
     /// <summary>
     /// Bandage destruction calls back here. A band is in at most one list, so the attached list is
-    /// checked only if it was not in flight.
+    /// checked only if it was not in flight. A destroyed pickup band frees the pickup slot.
     /// </summary>
     private void OnShotBandageDestroy(Bandage bandage)
     {
         if (!_bandages.Remove(bandage))
         {	
             _attachedBandages.Remove(bandage);
+        }
+        if (bandage == PickupBandage)
+        {
+            PickupBandage = null;
+            HasPickupBandage = false;
         }
     }
     #endregion

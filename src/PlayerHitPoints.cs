@@ -100,6 +100,12 @@ public class PlayerHitPoints : MonoBehaviour
 
     void ShowDeathEffect()
     {
+        // Without a prefab there is no effect to show, as OnEnable warns.
+        if (_playerDeathEffectPrefab == null)
+        {
+            return;
+        }
+
         // The effect is created once on first death and reused afterwards.
         if (_playerDeathEffect == null)
         {

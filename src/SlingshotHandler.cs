@@ -44,6 +44,7 @@ public class SlingshotHandler : MonoBehaviour
     PanGesture _playerPanGesture;
     Camera _mainCamera;
 	Transform _mainCameraTransform;
+    IEnumerator _checkVelocity;
 
     //Config
     public bool _allowSlingshot = true;
@@ -178,8 +179,9 @@ public class SlingshotHandler : MonoBehaviour
 
 			Vector3 zPlane = new Vector3(_mainCameraTransform.position.x, _mainCameraTransform.position.y, 0f);
 
-            //z = 0 on ray by intersecting with the line trough camera position and collideZ position 
-            Vector3 targetPos = _mainCamera.ScreenPointToRay(screenPos).GetPoint(Vector3.Distance(_mainCameraTransform.position, zPlane));
+            //z = 0 on ray by following it to where it crosses the plane through zPlane
+            Ray screenRay = _mainCamera.ScreenPointToRay(screenPos);
+            Vector3 targetPos = screenRay.GetPoint((zPlane.z - screenRay.origin.z) / screenRay.direction.z);
             targetPos.z = 0;
 
             RaycastHit hit;
@@ -280,7 +282,8 @@ public class SlingshotHandler : MonoBehaviour
 		GameManager.Instance.PlayerAnimationManager.SetEvent(PheroAnimEvent.SlingShotStart);
 		
 		StartCoroutine(CheckCollisionsAfterSlingShot(2f));
-        StartCoroutine(CheckVelocity());
+        _checkVelocity = CheckVelocity();
+        StartCoroutine(_checkVelocity);
     }
 
     /// <summary>
@@ -375,9 +378,11 @@ public class SlingshotHandler : MonoBehaviour
         if (enabled == false)
             return;
 
-        // StopCoroutine with a freshly created enumerator does not match the running CheckVelocity
-        // instance.
-        StopCoroutine(CheckVelocity());
+        // The running CheckVelocity is kept in a field, so this stops that very instance.
+        if (_checkVelocity != null)
+        {
+            StopCoroutine(_checkVelocity);
+        }
 
         //0. animation manager - event slingshot
         GameManager.Instance.PlayerAnimationManager.SetEvent(PheroAnimEvent.SlingShotEnd);

@@ -137,6 +137,10 @@ namespace Tests
             Vector3 box = GameObject.Find("Box").transform.position;
             Assert.True(box.x < boxStart.x - 3f && box.y > boxStart.y + 0.3f);
             Assert.Equal(2, bands.GetAttachedBandages().Length);
+            // A pickup band that lets go by itself frees the pickup for the next band.
+            shot[4].Detach();
+            Run(0.3f);
+            Assert.True(!bands.HasPickupBandage && bands.PickupBandage == null);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -87,6 +87,12 @@ public class CameraController : MonoBehaviour
 		_m = (_maxDistanceFar - _maxDistanceClose) / (_zoomDistanceMax - _zoomDistanceMin);
 		_c = _maxDistanceClose - _m * _zoomDistanceMin;
 	}
+
+	protected void OnDisable()
+	{
+		GameManager.Instance.PauseGame.OnPaused -= OnPaused;
+		GameManager.Instance.PauseGame.OnUnPaused -= OnUnpaused;
+	}
 	
 	/// <summary>
 	/// The target in use at pause is saved and restored on unpause, so changes made while paused

@@ -9,9 +9,11 @@ public static class ExtensionMethods
 	//---------// LISTS //------// LISTS //---------//
 	#region LIST
 
+    // One generator for every call, so lists shuffled in the same tick still differ.
+    private static System.Random rng = new System.Random();
+
     public static void Shuffle<T>(this IList<T> list)  
     {
-        System.Random rng = new System.Random();  
         int n = list.Count;  
         while (n > 1) {  
             n--;  

@@ -208,6 +208,15 @@ public class GameManager : MonoBehaviour
 
     protected void Awake()
     {
+        // A manager loaded again with its scene gives way to the persistent one at once, before
+        // its OnEnable can initialise anything.
+        if (_instance != null && _instance != this)
+        {
+            DestroyImmediate(gameObject);
+            return;
+        }
+        _instance = this;
+
         // Keeps the manager, and the services it has cached, alive across scene loads.
         DontDestroyOnLoad(gameObject);
     }

@@ -92,10 +92,16 @@ public class LocalDataHandler
 
         BinaryFormatter bf = new BinaryFormatter();
         bf.Binder = new SavedTypeBinder(typeof(T));
-        T loadData = (T)bf.Deserialize(cryptoStream);
-
-        // close filestream
-        fileStream.Close();
+        T loadData;
+        try
+        {
+            loadData = (T)bf.Deserialize(cryptoStream);
+        }
+        finally
+        {
+            // close filestream, also when the file cannot be read
+            fileStream.Close();
+        }
 
         return loadData;
     }

@@ -33,11 +33,11 @@ public class LogHandler : MonoBehaviour
 		// Limit the file size to 5 mb
 		if (File.Exists(path) && new FileInfo(path).Length > 5242880)
 		{
-			// Files over 5 MB keep only their first half (the oldest entries). With an odd length,
-			// the last byte also survives.
+			// Files over 5 MB keep only their second half (the newest entries). With an odd length,
+			// the middle byte also survives.
 			var log = File.ReadAllBytes(path);
 			var logList = new List<byte>(log);
-			logList.RemoveRange(log.Length / 2, log.Length / 2);
+			logList.RemoveRange(0, log.Length / 2);
 			File.WriteAllBytes(path, logList.ToArray());
 		}
 
@@ -67,7 +67,8 @@ public class LogHandler : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// Both OnDestroy and OnApplicationQuit close the writer.
+		// Both OnDestroy and OnApplicationQuit close the writer, and stop the logging into it.
+		Application.RegisterLogCallback(null);
 		_writer.Close();
 	}
 
@@ -78,6 +79,7 @@ public class LogHandler : MonoBehaviour
 
 	private void OnApplicationQuit()
 	{
+		Application.RegisterLogCallback(null);
 		_writer.Close();
 	}
 }

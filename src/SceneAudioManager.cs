@@ -23,6 +23,7 @@ public class SceneAudioManager : MonoBehaviour
     /// </summary>
     public List<AudioSource> PlayingAudioSources { get; private set; }
     private AudioSource _backgroundMusicSource;
+    private IEnumerator _backgroundMusicLoop;
 
     public int _minInterval = 2;
     public int _maxInterval = 5;
@@ -122,8 +123,13 @@ public class SceneAudioManager : MonoBehaviour
         }
 
         _backgroundMusicSource.clip = newAudioClip;
-        // Starts another playback loop, so loops started earlier keep running alongside it.
-        StartCoroutine(BeckgroundMusic());
+        // The earlier playback loop is stopped, so only the new one plays the clip.
+        if (_backgroundMusicLoop != null)
+        {
+            StopCoroutine(_backgroundMusicLoop);
+        }
+        _backgroundMusicLoop = BeckgroundMusic();
+        StartCoroutine(_backgroundMusicLoop);
 
         StartCoroutine(FadeIn());
     }
@@ -179,6 +185,7 @@ public class SceneAudioManager : MonoBehaviour
             
         audio.Play();
 
-        StartCoroutine(BeckgroundMusic());
+        _backgroundMusicLoop = BeckgroundMusic();
+        StartCoroutine(_backgroundMusicLoop);
     }
 }

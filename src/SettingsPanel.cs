@@ -21,7 +21,7 @@ public class SettingsPanel : MonoBehaviour {
             OpenMenu();
         }
 
-        // Only Toggle changes isOpen. CloseMenu(float) leaves it as it was.
+        // Toggle flips isOpen; CloseMenu(float) sets it to closed.
         isOpen = !isOpen;
     }
 
@@ -30,6 +30,7 @@ public class SettingsPanel : MonoBehaviour {
         // The new duration persists and is reused by later Toggle calls.
         openCloseDuration = duration;
         CloseMenu();
+        isOpen = false;
     }
 
     void CloseMenu()

@@ -18,6 +18,10 @@ namespace Tests
             Assert.InRange(logo.color.a, 0.5f, 0.99f);
             Run(2f);
             Assert.Equal("MainMenu", Application.loadedLevelName);
+            // Loading the loading scene again keeps the one persistent manager.
+            Application.LoadLevel(0);
+            Run(0.5f);
+            Assert.Single(Object.FindObjectsOfType<GameManager>());
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -196,18 +196,19 @@ namespace Tests
             Debug.Log("last words");
             Application.Quit();
             Assert.Contains("last words", File.ReadAllText(path));
+            Debug.Log("after the quit");                           // throws if the closed writer is still logged to
         }
 
         [Fact]
-        public void ALogOverFiveMegabytesIsCutToItsFirstHalfAtStart()
+        public void ALogOverFiveMegabytesIsCutToItsNewestHalfAtStart()
         {
             string path = Path.Combine(DataPath, "Log.txt");
             File.WriteAllText(path, new string('a', 3000000) + new string('b', 3000000));
             Start(null);
             Host.AppPause(true);
             string log = File.ReadAllText(path);
-            Assert.StartsWith(new string('a', 3000000) + "\n\n=============== Game started", log);
-            Assert.DoesNotContain("bbb", log);
+            Assert.StartsWith(new string('b', 3000000) + "\n\n=============== Game started", log);
+            Assert.DoesNotContain("aaa", log);
         }
 
         [Fact]
@@ -249,6 +250,16 @@ namespace Tests
             Assert.True(source.isPlaying);
             Run(1.5f);
             Assert.Equal(1f, source.volume);
+            // One playback loop remains: each start comes the clip's length and 2 s or more after the last.
+            var starts = new List<float>();
+            float last = source.time;
+            bool was = source.isPlaying;
+            for (float end = Time.time + 12f; Time.time < end; was = source.isPlaying, last = source.time)
+            {
+                Host.Frame();
+                if (source.isPlaying && (!was || source.time < last)) starts.Add(Time.time);
+            }
+            for (int i = 1; i < starts.Count; i++) Assert.True(starts[i] - starts[i - 1] > 2.9f, string.Join(" ", starts));
         }
 
         [Fact]
